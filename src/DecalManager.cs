@@ -1,0 +1,86 @@
+using LitJson;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class DecalManager : Singleton<DecalManager>
+{
+    private GameObject m_DecalItem;
+    public Transform DecalRoot;
+    public List<DecalInfo> DecalInfos = new List<DecalInfo> ();
+    public Dictionary<int, DecalInfo> DecalInfoDic = new Dictionary<int, DecalInfo> ();
+
+    /// <summary>
+    /// Loads all decal definitions once; ToDictionary throws if two entries share an id.
+    /// </summary>
+    private DecalManager ()
+    {
+        var configFile = Resources.Load<TextAsset> (C.STICKER_DATA_FILE);
+        DecalInfos = JsonMapper.ToObject<List<DecalInfo>> (configFile.text);
+        Resources.UnloadAsset (configFile);
+        DecalInfoDic = DecalInfos.ToDictionary (t => t.id);
+    }
+
+    /// <summary>
+    /// Loaded on first use and cached.
+    /// </summary>
+    public GameObject DecalItemPrefab {
+        get {
+            if (m_DecalItem == null) {
+                m_DecalItem = Resources.Load<GameObject> (C.GetPrefabPath ("UIElement/DecalItem"));
+            }
+            return m_DecalItem;
+        }
+    }
+
+    /// <summary>
+    /// 添加一个贴画装饰
+    /// </summary>
+    public Decal AddDecalByID (int decalId)
+    {
+        // Throws KeyNotFoundException for an id absent from the config.
+        DecalInfo decal = DecalInfoDic [decalId];
+        var t = AddDecal (decal);
+        return t;
+    }
+
+    public Decal AddDecal (DecalInfo decal)
+    {
+        Texture2D tex = TextureUtils.LoadFromStreamingPath (C.GetStickerPath (decal.name));
+        var script = CreateDecalGameObject (decal, tex);
+        return script;
+    }
+
+    static Decal CreateDecalGameObject (DecalInfo decal, Texture2D tex)
+    {
+        var t = DecalManager.Instance.DecalItemPrefab.Add<Decal> (DecalManager.Instance.DecalRoot);
+        t.decalInfo = decal;
+        float w = 0;
+        float h = 0;
+        // Width is a fraction of screen width and height keeps the image's aspect. For example,
+        // 1080 px × 0.25 gives 270 wide, and a 200×100 texture then gives 135 high. Type 6 takes
+        // the aspect from one sequence cell; other types leave both at 0.
+        switch (decal.type) {
+        case 1:
+        case 2:
+        case 3:
+        case 4:
+        case 5:
+            w = Screen.width * (float)decal.size_rate_w;
+            h = w * tex.height / (float)tex.width;
+            break;
+        case 6:
+            w = Screen.width * (float)decal.size_rate_w;
+            h = w * (float)decal.sequence.cell_height / (float)decal.sequence.cell_width;
+            break;
+        }
+        Log.d (w + "   " + h);
+        t.SetTexture (tex);
+        t.SetSize (w, h);
+        // Millisecond is only the 0–999 part of the current second.
+        t.name = t.decalInfo.id.ToString () + DateTime.Now.Millisecond;
+        return t;
+    }
+
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class MakeUpSceneScript : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+        // Choice window opens as soon as the makeup scene starts.
+        MakeUpPopWindow window = PopWindowMgr.Instance.Open<MakeUpPopWindow>(C.MAKE_UP_WINDOW_NAME, WindowAnimationType.ScaleFromCenter ,null, null, ()=>{ }, true);
+        window.SetText("Choose from album or take a photo?");
+        window.SetAction(
+            () =>
+            {
+                // Album opens only after the permission is granted; the callback clears itself
+                // after either answer.
+                PluginManager.Instance.OnPermissionAction = (bool value, string type) =>
+                {
+                    if (value)
+                    {
+                        ModuleManager.Instance.EnterModule("selfie1.0_core_album", false);
+                        AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
+                        ImagePickerUtils.Instance.PickOneImage();
+                    }
+                    PluginManager.Instance.OnPermissionAction = null;
+                };
+                PluginManager.Instance.permissiom.requestRuntimePermissions(101, 8388608L);
+            },
+            () =>
+            {
+                AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
+                // Photo option goes through the loading scene, which holds the selfie scene for at
+                // least 3.5 s.
+                LoadingSceneScript.DELAY_TIME = 3.5f;
+                LoadingSceneScript.SCENE_NAME = C.SELFIE_SCENE_NAME;
+                GameMgr.Instance.LoadScene(C.LOADING_SCENE_NAME);
+            }
+        );
+	}
+  
+}
