@@ -26,3 +26,5 @@ public class EditManager : Singleton<EditManager>
 		}
     }
 }
+
+public enum EditType { None, PhotoEdit, MakeUp }

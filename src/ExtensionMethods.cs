@@ -11,6 +11,17 @@ public static class ExtensionMethods
     public static Vector2 toVector2(this Vector3 v) {
         return new Vector2(v.x, v.y);
     }
+    /// <summary>
+    /// Instantiates the prefab under parent with its local transform reset, and returns the
+    /// copy's T, adding one when it has none.
+    /// </summary>
+    public static T Add<T>(this GameObject prefab, Transform parent) where T : Component {
+        GameObject obj = Object.Instantiate(prefab);
+        obj.transform.SetParent(parent, false);
+        obj.transform.Reset();
+        T component = obj.GetComponent<T>();
+        return component != null ? component : obj.AddComponent<T>();
+    }
     public static Transform Reset(this Transform t) {
         t.localScale = Vector3.one;
         t.localPosition = Vector3.zero;

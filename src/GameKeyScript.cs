@@ -32,7 +32,7 @@ public class GameKeyScript : MonoBehaviour
                     {
                         if (hideOne)
                             hideOne.gameObject.SetActive(false);
-                    }, onCloseAfter: () =>
+                    }, onPostClose: () =>
                     {
                         if (hideOne)
                             hideOne.gameObject.SetActive(true);

@@ -151,3 +151,5 @@ public class GameMgr : Singleton<GameMgr>
 		}
 	}
 }
+
+public enum ContentType { Texture, Video }

@@ -224,3 +224,5 @@ public class GlobalTouch : Image, IPointerDownHandler, IPointerUpHandler, IPoint
         }
     }
 }
+
+public enum TouchAction { None, SingleMove, SingleRotateAndZoom, DoubleMove, DoubleRotateAndZoom }

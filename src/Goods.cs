@@ -16,3 +16,5 @@ public class Goods
 		this.isBuy = isBuy;
 	}
 }
+
+public enum ItemType { eFilter, eMakeUp, eDecorate, eAds, eAll, Money }

@@ -96,3 +96,5 @@ public class PopWindow : PopupBaseScript
         m_WindowContent.sizeDelta = new Vector2(width, height);
     }
 }
+
+public enum WindowAnimationType { None, ScaleFromCenter }

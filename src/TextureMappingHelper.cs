@@ -6,7 +6,7 @@ using Spine.Unity;
 using System.Linq;
 using DG.Tweening;
 
-public enum RenderType { SINGLE, SEQUENCE, PREMADEMESH, SPINE }
+public enum RenderType { SINGLE, SEQUENCE, PREMADEMESH, SPINE, NONE }
 public class TextureMappingHelper : MonoBehaviour
 {
     public RenderType m_RenderType;

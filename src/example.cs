@@ -35,7 +35,7 @@ public class example : MonoBehaviour
 
         if (GUI.Button(new Rect(10, 120, 100, 100), "Detect Face LandeMark"))
         {
-            Mat _rgbaMat = new Mat(inputImage.height, inputImage.width, CvType.CV_8UC3);
+            Mat _rgbaMat = new Mat(inputImage.height, inputImage.width, CvType.CV_8UC4);
             OpenCVForUnity.Utils.texture2DToMat(inputImage, _rgbaMat);
 
             var landmarks = FaceTool.DetectFaceLandmark(_rgbaMat);

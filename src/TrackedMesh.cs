@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace PrincessMirror
+{
+    public class TrackedMesh : MonoBehaviour
+    {
+        public TextureMappingHelper TextureMapHelper;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace PrincessMirror
+{
+    public class TrackedMeshOverlay : MonoBehaviour
+    {
+        public Mesh[] meshes;
+    }
+}

@@ -1,0 +1,373 @@
+// Stand-in of Unity's GameObject: components, hierarchy activation (Awake/OnEnable/OnDisable), Find, SendMessage.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal static readonly List<GameObject> s_Live = new List<GameObject>();
+        internal static int s_Building, s_PrefabMode;
+        internal static GameObject s_Constructing;
+
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal Transform m_Transform;
+        internal bool m_ActiveSelf = true, m_Prefab;
+        internal SceneData m_Scene;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name)
+        {
+            m_Name = name;
+            m_Prefab = s_PrefabMode > 0;
+            m_Transform = (Transform)Attach(typeof(Transform));
+            if (!m_Prefab)
+            {
+                m_Scene = SceneManager.SceneForNew();
+                s_Live.Add(this);
+            }
+        }
+
+        public GameObject(string name, params Type[] components) : this(name)
+        {
+            foreach (Type t in components)
+            {
+                AddComponent(t);
+            }
+        }
+
+        public Transform transform => m_Transform;
+
+        public GameObject gameObject => this;
+
+        public bool activeSelf => m_ActiveSelf;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_Transform; t is not null; t = t.m_Parent)
+                {
+                    if (!t.m_GameObject.m_ActiveSelf)
+                    {
+                        return false;
+                    }
+                }
+                return !m_Destroyed;
+            }
+        }
+
+        public Scene scene => new Scene(m_Transform.root.m_GameObject.m_Scene);
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value)
+            {
+                return;
+            }
+            bool was = activeInHierarchy;
+            m_ActiveSelf = value;
+            bool now = activeInHierarchy;
+            if (was && !now)
+            {
+                Deactivate(this);
+            }
+            else if (now && !was)
+            {
+                Activate(this);
+            }
+        }
+
+        internal static void Activate(GameObject go)
+        {
+            if (go.m_Prefab || s_Building > 0)
+            {
+                return;
+            }
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.m_Destroyed && go.activeInHierarchy)
+                {
+                    mb.Wake();
+                }
+            }
+            foreach (Transform t in go.m_Transform.m_Children.ToArray())
+            {
+                if (t.m_GameObject.m_ActiveSelf && go.activeInHierarchy)
+                {
+                    Activate(t.m_GameObject);
+                }
+            }
+        }
+
+        internal static void Deactivate(GameObject go)
+        {
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                (c as MonoBehaviour)?.Sleep();
+            }
+            foreach (Transform t in go.m_Transform.m_Children.ToArray())
+            {
+                if (t.m_GameObject.m_ActiveSelf)
+                {
+                    Deactivate(t.m_GameObject);
+                }
+            }
+        }
+
+        internal void DestroyTree()
+        {
+            if (activeInHierarchy)
+            {
+                Deactivate(this);
+            }
+            Kill(this);
+            m_Transform.Unlink();
+        }
+
+        static void Kill(GameObject go)
+        {
+            s_Live.Remove(go);
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                c.Kill();
+            }
+            foreach (Transform t in go.m_Transform.m_Children.ToArray())
+            {
+                Kill(t.m_GameObject);
+            }
+            go.m_Destroyed = true;
+        }
+
+        internal Component Attach(Type type)
+        {
+            GameObject prev = s_Constructing;
+            s_Constructing = this;
+            Component c;
+            try
+            {
+                c = (Component)Activator.CreateInstance(type, true);
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Throw(e.InnerException);
+                throw;
+            }
+            finally
+            {
+                s_Constructing = prev;
+            }
+            c.m_GameObject = this;
+            m_Components.Add(c);
+            return c;
+        }
+
+        internal void SwapToRectTransform()
+        {
+            Transform old = m_Transform;
+            if (old is RectTransform)
+            {
+                return;
+            }
+            var rt = (RectTransform)Attach(typeof(RectTransform));
+            m_Components.RemoveAt(m_Components.Count - 1);
+            m_Components[0] = rt;
+            m_Transform = rt;
+            rt.m_LocalRotation = old.m_LocalRotation;
+            rt.m_LocalScale = old.m_LocalScale;
+            rt.m_Children = old.m_Children;
+            foreach (Transform t in rt.m_Children)
+            {
+                t.m_Parent = rt;
+            }
+            if (old.m_Parent is not null)
+            {
+                rt.m_Parent = old.m_Parent;
+                rt.m_Parent.m_Children[rt.m_Parent.m_Children.IndexOf(old)] = rt;
+            }
+            rt.localPosition = old.m_LocalPosition;
+            old.m_Children = new List<Transform>();
+            old.m_Parent = null;
+            old.m_Destroyed = true;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform))
+            {
+                return null;
+            }
+            if (componentType == typeof(RectTransform))
+            {
+                SwapToRectTransform();
+                return m_Transform;
+            }
+            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) is not null)
+            {
+                Debug.LogError("Can't add component '" + componentType.Name + "' to " + m_Name + " because it doesn't allow multiple instances of the same type.");
+                return null;
+            }
+            AddRequired(componentType);
+            Component c = Attach(componentType);
+            if (c is MonoBehaviour mb && !m_Prefab && s_Building == 0 && activeInHierarchy)
+            {
+                mb.Wake();
+            }
+            return c;
+        }
+
+        internal void AddRequired(Type type)
+        {
+            for (Type k = type; k != null; k = k.BaseType)
+            {
+                if (k == typeof(Canvas) || k.Namespace == "UnityEngine.UI" || k.Namespace == "TMPro")
+                {
+                    SwapToRectTransform();
+                }
+                foreach (RequireComponent r in k.GetCustomAttributes(typeof(RequireComponent), false))
+                {
+                    foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    {
+                        if (req != null && GetComponent(req) is null)
+                        {
+                            AddComponent(req);
+                        }
+                    }
+                }
+            }
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in m_Components)
+            {
+                if (c is T x)
+                {
+                    return x;
+                }
+            }
+            return default;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_Components)
+            {
+                if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (Component c in m_Components)
+            {
+                if (c is T x)
+                {
+                    list.Add(x);
+                }
+            }
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default;
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(list, includeInactive);
+            return list.ToArray();
+        }
+
+        void Collect<T>(List<T> list, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component c in m_Components)
+            {
+                if (c is T x)
+                {
+                    list.Add(x);
+                }
+            }
+            foreach (Transform t in m_Transform.m_Children)
+            {
+                t.m_GameObject.Collect(list, includeInactive);
+            }
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
+            {
+                if (t.m_GameObject.activeInHierarchy && t.m_GameObject.GetComponent<T>() is T x)
+                {
+                    return x;
+                }
+            }
+            return default;
+        }
+
+        public void SendMessage(string methodName, object value = null)
+        {
+            bool received = false;
+            foreach (Component c in m_Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && MonoBehaviour.FindMethod(mb.GetType(), methodName, value) is MethodInfo m)
+                {
+                    received = true;
+                    mb.Call(m, m.GetParameters().Length == 0 ? null : new[] { value });
+                }
+            }
+            if (!received)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        public static GameObject Find(string name)
+        {
+            bool rooted = name.StartsWith("/");
+            string[] parts = name.TrimStart('/').Split('/');
+            foreach (GameObject go in s_Live)
+            {
+                if (!go.activeInHierarchy)
+                {
+                    continue;
+                }
+                Transform t = go.m_Transform;
+                int i = parts.Length - 1;
+                for (; i >= 0 && t is not null && t.m_GameObject.m_Name == parts[i]; i--)
+                {
+                    t = t.m_Parent;
+                }
+                if (i < 0 && (!rooted || t is null))
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+    }
+}

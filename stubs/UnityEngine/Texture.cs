@@ -1,0 +1,12 @@
+// Stand-in of Unity's Texture (plain: a size, no GPU side).
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        protected int m_Width;
+        protected int m_Height;
+
+        public virtual int width { get { return m_Width; } }
+        public virtual int height { get { return m_Height; } }
+    }
+}
