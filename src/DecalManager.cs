@@ -54,7 +54,9 @@ public class DecalManager : Singleton<DecalManager>
 
     static Decal CreateDecalGameObject (DecalInfo decal, Texture2D tex)
     {
-        var t = DecalManager.Instance.DecalItemPrefab.Add<Decal> (DecalManager.Instance.DecalRoot);
+        var prefab = DecalManager.Instance.DecalItemPrefab;
+        var root = DecalManager.Instance.DecalRoot;
+        Decal t = decal.type == 5 ? prefab.Add<TextBubbleDecal> (root) : decal.type == 6 ? prefab.Add<AnimationDecal> (root) : prefab.Add<Decal> (root);
         t.decalInfo = decal;
         float w = 0;
         float h = 0;
@@ -77,6 +79,7 @@ public class DecalManager : Singleton<DecalManager>
         }
         Log.d (w + "   " + h);
         t.SetTexture (tex);
+        t.Initialize ();
         t.SetSize (w, h);
         // Millisecond is only the 0–999 part of the current second.
         t.name = t.decalInfo.id.ToString () + DateTime.Now.Millisecond;

@@ -102,6 +102,7 @@ public class FilterCameraSceneScript : SceneBaseScript
             mat.SetFloat("_Height", PhotoQuadMesh.transform.localScale.y);
             PhotoQuadMesh.material = mat;
         };
+        Singleton<FilterManager>.Instance.OnChangeBlend = OnChangeBlendImp;
         Singleton<FilterManager>.Instance.OnChangeParticle = (GameObject prefab) =>
         {
             // Only one filter particle effect is kept; earlier ones are destroyed first, including

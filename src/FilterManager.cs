@@ -43,6 +43,7 @@ public class FilterManager : Singleton<FilterManager>
 
     public Action<AudioClip> OnChangeAudio;
     public Action<Material> OnChangeShader;
+    public Action<Texture2D, Texture2D> OnChangeBlend;
     public Action<DecoratePart[]> OnChangeDecorate;
     public Action<GameObject> OnChangeParticle;
 
@@ -130,6 +131,7 @@ public class FilterManager : Singleton<FilterManager>
             () =>
             {
                 var material = Resources.Load<Material>(C.GetMaterialPath(filterInfo.FilterShaderName));
+                OnChangeShader(material);
             },
             () =>
             {
@@ -140,12 +142,14 @@ public class FilterManager : Singleton<FilterManager>
                 string vignetteBlendPath = C.GetBlendTex(filterInfo.VignetteName);
                 Texture2D vignetteTex = Resources.Load<Texture2D>(vignetteBlendPath);
                 Log.d("load blend load2: " + vignetteBlendPath);
+                OnChangeBlend(blendTex, vignetteTex);
             },
             () =>
             {
                 var particle = Resources.Load<GameObject>(C.GetParticleName(filterInfo.ParticleName));
                 // Throws if the scene has not assigned OnChangeParticle.
                 OnChangeParticle(particle);
+                OnChangeDecorate(filterInfo.DecoratePart);
             }
         });
     }

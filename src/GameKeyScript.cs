@@ -6,11 +6,12 @@ using DalteBex;
 using UnityEngine.SceneManagement;
 public class GameKeyScript : MonoBehaviour
 {
+    MoreGameButton m_HideOne;
     /// <summary>
-    /// Looked up on every access, so it returns null once no MoreGameButton is in the loaded scene;
-    /// every use is null-checked.
+    /// Kept once found, as a hidden button is found no more; looked up again once it is destroyed,
+    /// so it is null when no MoreGameButton is in the loaded scene; every use is null-checked.
     /// </summary>
-    public MoreGameButton hideOne { get { return FindObjectOfType<MoreGameButton>(); } }
+    public MoreGameButton hideOne { get { if (!m_HideOne) { m_HideOne = FindObjectOfType<MoreGameButton>(); } return m_HideOne; } }
     static Action hw;
     void Start()
     {

@@ -91,8 +91,7 @@ namespace DG.Tweening
         // p: time since the tween was started, delay included.
         internal void Goto(double p)
         {
-            p += Eps;
-            if (completed || p < delay)
+            if (completed || p + Eps < delay)
             {
                 return;
             }
@@ -101,9 +100,9 @@ namespace DG.Tweening
                 started = true;
                 Begin();
             }
-            double t = p - delay;
+            double t = System.Math.Max(p - delay, 0);
             float d = Duration;
-            int loop = d > 0 ? (int)System.Math.Min(t / d, int.MaxValue) : int.MaxValue;
+            int loop = d > 0 ? (int)System.Math.Min((t + Eps) / d, int.MaxValue) : int.MaxValue;
             bool done = d <= 0 || (loops >= 0 && loop >= loops);
             if (loop > lastLoop)
             {
@@ -121,7 +120,7 @@ namespace DG.Tweening
             }
             else
             {
-                Apply((float)(t - (double)loop * d));
+                Apply((float)System.Math.Max(t - (double)loop * d, 0));
             }
         }
     }

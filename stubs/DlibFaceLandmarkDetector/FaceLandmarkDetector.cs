@@ -9,6 +9,7 @@ namespace DlibFaceLandmarkDetector
 {
     public class FaceLandmarkDetector : IDisposable
     {
+        const long ModelBytes = 100 << 20;
         IntPtr handle;
         byte[] image = new byte[0];
         int width, height, bytesPerPixel = 1;
@@ -16,6 +17,7 @@ namespace DlibFaceLandmarkDetector
         public FaceLandmarkDetector(string shapePredictorFilePath)
         {
             handle = Native.Check(Native.rls_landmark_load(shapePredictorFilePath), "FaceLandmarkDetector cannot load " + shapePredictorFilePath);
+            GC.AddMemoryPressure(ModelBytes);
         }
 
         ~FaceLandmarkDetector()
@@ -62,6 +64,7 @@ namespace DlibFaceLandmarkDetector
             {
                 Native.rls_landmark_free(handle);
                 handle = IntPtr.Zero;
+                GC.RemoveMemoryPressure(ModelBytes);
             }
         }
     }

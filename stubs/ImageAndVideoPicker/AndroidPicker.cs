@@ -24,6 +24,18 @@ namespace ImageAndVideoPicker
         public static Action<string> onVideoSelect;
         public static Action<string> onError;
         public static Action onCancel;
+
+        static PickerEventListener()
+        {
+            StandIn.Resetting += () =>
+            {
+                onImageSelect = null;
+                onImageLoad = null;
+                onVideoSelect = null;
+                onError = null;
+                onCancel = null;
+            };
+        }
     }
 
     public class AndroidPicker

@@ -40,6 +40,13 @@ namespace Plugin_Ext
                 RateUsCount = 0;
                 PurchaseRequests.Clear();
                 Instance.OnPermissionAction = null;
+                Instance.OnAdsRemoveHandler = Instance.OnAdsShowHandler = null;
+                Instance.OnAdsRewardHandler = null;
+                Instance.OnPurchaseSuccessEvent = Instance.OnRestoreSuccessEvent = null;
+                Instance.OnRestoreQuerySuccessEvent = null;
+                Instance.OnStartIapEvent = Instance.OnEndIapEvent = null;
+                Instance.OnImageSaveSuccessed = Instance.OnImageSaveFailed = null;
+                Instance.OnShareDidSuccessed = Instance.OnShareDidFailed = null;
                 Instance.IsAdRemovedByIAP = false;
                 AdsPlugin.ShownAds.Clear();
                 AdsPlugin.Positions.Clear();

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Application, RuntimePlatform, Screen, SystemInfo, QualitySettings and Handheld (plain Android device; OpenURL, Quit and movies recorded).
+// Stand-in of Unity's Application, RuntimePlatform, Screen, SystemInfo, QualitySettings and Handheld (plain Android device; OpenURL, Quit and movies recorded; Java statics fed by tests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,7 +49,8 @@ namespace UnityEngine
 
         public static void CaptureScreenshot(string filename)
         {
-            // Nothing is drawn, so there is no screen to capture and no file is written.
+            // Nothing is drawn: a blank PNG of the screen's size; on a phone the name is taken under persistentDataPath.
+            File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false).EncodeToPNG());
         }
 
         internal static void ResetRecords()
@@ -62,6 +63,7 @@ namespace UnityEngine
             QualitySettings.antiAliasing = 2;
             Input.multiTouchEnabled = true;
             Handheld.PlayedMovies.Clear();
+            AndroidJavaObject.Statics.Clear();
         }
     }
 
@@ -126,13 +128,17 @@ namespace UnityEngine
 
     public class AndroidJavaObject
     {
+        public static Dictionary<(string className, string fieldName), object> Statics = new Dictionary<(string, string), object>();
+        readonly string m_ClassName;
+
         public AndroidJavaObject(string className, params object[] args)
         {
+            m_ClassName = className;
         }
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            return default;
+            return Statics.TryGetValue((m_ClassName, fieldName), out object value) ? (FieldType)value : default;
         }
     }
 

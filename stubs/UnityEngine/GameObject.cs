@@ -352,17 +352,15 @@ namespace UnityEngine
             string[] parts = name.TrimStart('/').Split('/');
             foreach (GameObject go in s_Live)
             {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-                Transform t = go.m_Transform;
+                Transform t = go.m_Transform, top = t;
                 int i = parts.Length - 1;
                 for (; i >= 0 && t is not null && t.m_GameObject.m_Name == parts[i]; i--)
                 {
+                    top = t;
                     t = t.m_Parent;
                 }
-                if (i < 0 && (!rooted || t is null))
+                // As in Unity, a path needs only its first object active; below it, it is followed as Transform.Find does.
+                if (i < 0 && top.m_GameObject.activeInHierarchy && (!rooted || t is null))
                 {
                     return go;
                 }
