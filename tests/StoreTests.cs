@@ -180,10 +180,7 @@ public class StoreTests
         Assert.Null(Find<MiniStoreWindow>());
         Assert.NotNull(Object.FindObjectOfType<Decal>());
 
-        LockItemScript filter = Filter(true), makeUp = Sticker(true);
-        EditManager.Instance.SetEditType(EditType.PhotoEdit);
-        LockItemScript decoration = Sticker(true, 48);
-        foreach ((LockItemScript icon, string pack) in new[] { (filter, "filters"), (makeUp, "makeup"), (decoration, "decorations") })
+        void OpensThePack(LockItemScript icon, string pack)
         {
             Assert.True(Locked(icon));
             Press(OpenFrom(icon).givenPack);
@@ -192,6 +189,10 @@ public class StoreTests
             StandIn.Run(1f);
             Assert.Null(Find<MiniStoreWindow>());
         }
+        OpensThePack(Filter(true), "filters");
+        OpensThePack(Sticker(true), "makeup");
+        EditManager.Instance.SetEditType(EditType.PhotoEdit);
+        OpensThePack(Sticker(true, 48), "decorations");
         Assert.Empty(StandIn.Exceptions);
     }
 

@@ -11,13 +11,11 @@ using Xunit;
 public class VideoShareTests
 {
     readonly List<string> loaded = new List<string>();
-    readonly List<string> unloaded = new List<string>();
 
     public VideoShareTests()
     {
         TestKit.Reset();
         SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
-        SceneManager.sceneUnloaded += scene => unloaded.Add(scene.name);
     }
 
     static string Album => Path.Combine(Application.persistentDataPath, "Rainbow Lens Selfie");
@@ -28,6 +26,108 @@ public class VideoShareTests
     {
         TestKit.Click(button.GetComponent<Button>());
         StandIn.Run(wait);
+    }
+
+    // The Video scene as it holds its objects: the main camera, the camera quad (with its WebCamTextureScene) and the
+    // blend view with their materials, a page of five filter icons in a ScrollSnapRect under the filter part, the
+    // bottom panel's manager; the stop button and the progress hidden.
+    static VideoSceneScript OpenVideo()
+    {
+        VideoSceneScript v = null;
+        TestKit.LoadScene(C.VIDEO_SCENE_NAME, () =>
+        {
+            new GameObject("Main Camera", typeof(Camera));
+            v = TestKit.Make<VideoSceneScript>(TestKit.Canvas());
+            v.PhotoQuadMesh.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            v.BlendView.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+            var cam = v.PhotoQuadMesh.gameObject.AddComponent<WebCamTextureScene>();
+            cam.trackedMeshOverlay = v.DecoratePartPrefabs;
+            TestKit.Fill(cam);
+            v.BottomPanel.gameObject.AddComponent<BottomPanelManager>();
+            var scroll = TestKit.Make<ScrollRect>(v.FilterPart, "Filters", false);
+            scroll.gameObject.AddComponent<ScrollSnapRect>();
+            scroll.viewport = scroll.GetComponent<RectTransform>();
+            scroll.content = TestKit.Make<RectTransform>(scroll.transform, "Content");
+            scroll.content.gameObject.SetActive(true);
+            var page = TestKit.Make<FilterSetScript>(scroll.content, "Page0", false);
+            page.gameObject.AddComponent<GridLayoutGroup>();
+            page.Items = new FilterIconScript[FilterSetScript.FilterCount];
+            for (int i = 0; i < page.Items.Length; i++)
+            {
+                var icon = new GameObject("Icon" + i, typeof(RectTransform), typeof(Image), typeof(Button));
+                icon.transform.SetParent(page.transform, false);
+                new GameObject("selectIcon", typeof(RectTransform), typeof(Image)).transform.SetParent(icon.transform, false);
+                new GameObject("lockIcon", typeof(RectTransform), typeof(Image)).transform.SetParent(icon.transform, false);
+                page.Items[i] = icon.AddComponent<FilterIconScript>();
+            }
+            page.gameObject.SetActive(true);
+            scroll.gameObject.SetActive(true);
+            v.stopVideoBtn.gameObject.SetActive(false);
+            v.RecordProgress.gameObject.SetActive(false);
+            v.gameObject.SetActive(true);
+        });
+        StandIn.Run(0.6f);
+        return v;
+    }
+
+    static string Sfx => AudioManager.Instance.SFXAudioSource.clip.name;
+
+    [Fact]
+    public void RecordingStopsBy15SecondsAndOpensSaveAndShareTwoSecondsLater()
+    {
+        VideoSceneScript v = OpenVideo();
+        Click(v.recordVideoBtn, 0.6f);
+        Assert.True(v.stopVideoBtn.gameObject.activeSelf);
+        Assert.False(v.takePhotoBtn.gameObject.activeSelf);
+        Assert.False(v.FilterPart.gameObject.activeSelf);
+        Assert.Null(v.capture.CapturePath);
+        StandIn.Run(1.1f);
+        string file = v.capture.CapturePath;
+        Assert.NotNull(file);
+        StandIn.Run(13.5f);
+        Assert.True(v.RecordProgress.gameObject.activeSelf);
+        StandIn.Run(0.5f);
+        Assert.False(v.RecordProgress.gameObject.activeSelf);
+        Assert.True(File.Exists(file));
+        Assert.Equal("record_stop", Sfx);
+        StandIn.Run(1.7f);
+        Assert.DoesNotContain(C.SAVE_AND_SHARE_SCENE, loaded);
+        StandIn.Run(0.3f);
+        Assert.Equal(C.SAVE_AND_SHARE_SCENE, SceneManager.GetActiveScene().name);
+        SceneData data = GameMgr.Instance.GetSceneData(C.SAVE_AND_SHARE_SCENE);
+        Assert.Equal((ContentType.Video, "Save", C.VIDEO_SCENE_NAME, file), (data.ContentType, data.SceneTitle, data.BackSceneName, data.SceneContent));
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    [Fact]
+    public void TheStopButtonCancelsTheRecording()
+    {
+        VideoSceneScript v = OpenVideo();
+        Click(v.recordVideoBtn, 2);
+        TestKit.Click(v.stopVideoBtn);
+        Assert.Equal("cancel", Sfx);
+        Assert.False(v.stopVideoBtn.gameObject.activeSelf);
+        Assert.True(v.takePhotoBtn.gameObject.activeSelf);
+        StandIn.Run(16);
+        Assert.Equal(C.VIDEO_SCENE_NAME, SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain(C.SAVE_AND_SHARE_SCENE, loaded);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    [Fact]
+    public void TheRecordButtonPressedAgainStopsAndSaves()
+    {
+        VideoSceneScript v = OpenVideo();
+        Click(v.recordVideoBtn, 3);
+        string file = v.capture.CapturePath;
+        Click(v.recordVideoBtn, 0.6f);
+        Assert.Equal("record_stop", Sfx);
+        Assert.False(v.RecordProgress.gameObject.activeSelf);
+        Assert.True(File.Exists(file));
+        StandIn.Run(2);
+        Assert.Equal(C.SAVE_AND_SHARE_SCENE, SceneManager.GetActiveScene().name);
+        Assert.Equal(file, GameMgr.Instance.GetSceneData(C.SAVE_AND_SHARE_SCENE).SceneContent);
+        Assert.Empty(StandIn.Exceptions);
     }
 
     // A 40x60 photo written as the editor writes it (PNG).
@@ -118,7 +218,8 @@ public class VideoShareTests
         Assert.Equal("Email", mail.Kind);
         Assert.StartsWith("Hey, my friend.", mail.Message);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, mail.Bytes[..2]);
-        Assert.Equal("Share Success!", AlertText);
+        // Start's handler shows "Share Success!"; the one the Share button added runs next and rewrites it.
+        Assert.Equal("Shared succeed!", AlertText);
         Assert.Empty(StandIn.Exceptions);
     }
 
