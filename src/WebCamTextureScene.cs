@@ -25,7 +25,7 @@ public class WebCamTextureScene : MonoBehaviour
     }
 
     // One unit per camera pixel, and the view exactly as high as the image.
-    public void OnWebCamTextureToMatHelperInitialized()
+    void OnWebCamTextureToMatHelperInitialized()
     {
         Mat mat = webCamTextureToMatHelper.GetMat();
         GetComponent<Renderer>().material.mainTexture = webCamTextureToMatHelper.GetWebCamTexture();
@@ -47,8 +47,8 @@ public class WebCamTextureScene : MonoBehaviour
             return;
         }
         List<Vector2> points = LandmarkUtil.SmoothLandmark(0, faces[0]);
-        // Landmarks are image pixels from the top-left; the image's centre sits on this quad, so a
-        // part fixed on a landmark lands on that landmark's pixel.
+        // Landmarks are image pixels from the top-left and the image is centred on this quad; this
+        // centre puts a part fixed on a landmark on that landmark's pixel.
         Vector2 size = new Vector2(rgbaMat.cols(), rgbaMat.rows());
         Vector2 center = new Vector2(size.x / 2 - transform.position.x, -size.y / 2 - transform.position.y);
         foreach (TrackedMesh tm in trackedMeshOverlay.TrackedMeshes)
@@ -61,8 +61,8 @@ public class WebCamTextureScene : MonoBehaviour
         UpdateMouth(points);
     }
 
-    // Open while the inner lips are further apart than a fifth of the mouth's width; the events
-    // are raised on each change only.
+    // Open while the inner lips are further apart than a fifth of the mouth's width. The mouth
+    // counts as closed at first, and the events are raised on each change only.
     public void UpdateMouth(List<Vector2> points)
     {
         bool open = Vector2.Distance(points[62], points[66]) > Vector2.Distance(points[48], points[54]) / 5f;

@@ -85,8 +85,8 @@ public class CameraTests
 
     bool Selected(int page, int slot) => pages[page].Items[slot].selectIcon.gameObject.activeSelf;
 
-    RenderType[] Decorations() =>
-        overlay.TrackedMeshes.Where(t => t.gameObject.activeSelf).Select(t => t.TextureMapHelper.RenderType).ToArray();
+    string[] Decorations() => overlay.TrackedMeshes.Where(t => t.gameObject.activeSelf)
+        .Select(t => t.TextureMapHelper.RenderType + " " + t.TextureMapHelper.mats[0].mainTexture.name).ToArray();
 
     [Fact]
     public void FirstFilterIsWornOnTheFace()
@@ -99,7 +99,7 @@ public class CameraTests
         Assert.Equal(new Vector3(512, 512, 1), quad.localScale);
         Assert.Equal(256, Camera.main.orthographicSize);
         Assert.Same(webcam.webCamTextureToMatHelper.GetWebCamTexture(), quad.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
-        Assert.Equal(new[] { RenderType.SINGLE, RenderType.SPINE }, Decorations());
+        Assert.Equal(new[] { "SINGLE NosePart", "SPINE Ballon" }, Decorations());
         // The nose part is fixed on landmark 30; the balloon is anchored to the image's top.
         Vector2 nose = FaceTool.DetectFaceLandmark(webcam.webCamTextureToMatHelper.GetMat())[0][30];
         Vector3 shown = quad.position + new Vector3((nose.x / 512 - 0.5f) * quad.localScale.x, (0.5f - nose.y / 512) * quad.localScale.y);
@@ -128,7 +128,7 @@ public class CameraTests
         AudioSource bgm = Singleton<AudioManager>.Instance.BgAudioSource;
         Assert.Equal("8 not-just-a-business", bgm.clip.name);
         Assert.True(bgm.isPlaying);
-        Assert.Equal(new[] { RenderType.SINGLE, RenderType.SPINE }, Decorations());
+        Assert.Equal(new[] { "SINGLE WreathPart", "SPINE Leaf" }, Decorations());
 
         Open<SelfieSceneScript>("Selfie");
         StandIn.Run(0.6f);
@@ -146,13 +146,13 @@ public class CameraTests
         webcam.OnOpenMouth();
         StandIn.Run(0.2f);
         Assert.Same(Singleton<FilterManager>.Instance.FilterInfosOpenMouth[0], Singleton<FilterManager>.Instance.CurrentSelectedInfo);
-        Assert.Equal(new[] { RenderType.SINGLE, RenderType.SEQUENCE, RenderType.SINGLE }, Decorations());
+        Assert.Equal(new[] { "SINGLE NosePart", "SEQUENCE Sparkle", "SINGLE LipsPart" }, Decorations());
         Assert.Equal("filter1 open", Singleton<AudioManager>.Instance.VoiceOverAudioSource.clip.name);
         Assert.False(hint.activeSelf);
         webcam.OnCloseMouth();
         StandIn.Run(0.2f);
         Assert.Same(Singleton<FilterManager>.Instance.FilterInfosCloseMouth[0], Singleton<FilterManager>.Instance.CurrentSelectedInfo);
-        Assert.Equal(new[] { RenderType.SINGLE, RenderType.SPINE }, Decorations());
+        Assert.Equal(new[] { "SINGLE NosePart", "SPINE Ballon" }, Decorations());
         Assert.True(hint.activeSelf);
         Assert.Empty(StandIn.Exceptions);
     }
@@ -220,6 +220,6 @@ public class CameraTests
         Assert.Empty(StandIn.Exceptions);
         Assert.Equal(new Vector3(512, 512, 1), webcam.transform.localScale);
         Assert.True(Selected(0, 0));
-        Assert.Equal(new[] { RenderType.SINGLE, RenderType.SPINE }, Decorations());
+        Assert.Equal(new[] { "SINGLE NosePart", "SPINE Ballon" }, Decorations());
     }
 }
