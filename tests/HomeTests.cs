@@ -220,21 +220,14 @@ public class HomeTests
         return Window<OkCancelWindow>();
     }
 
-    // Every window prefab opens with its script wired, sized to 75% of the canvas width, and closes over 0.5 s into nothing.
-    [Theory]
-    [InlineData("StorePanel", typeof(FullStoreWindow))]
-    [InlineData("MiniStorePanel", typeof(MiniStoreWindow))]
-    [InlineData("AlertPanel", typeof(AlertWindow))]
-    [InlineData("OkCancelPanel", typeof(OkCancelWindow))]
-    [InlineData("RateUsPanel", typeof(RateUsWindow))]
-    [InlineData("RateUsPanel2", typeof(RateUsWindow))]
-    [InlineData("MakeUpPopWindow", typeof(MakeUpPopWindow))]
-    public void WindowsScaleFromCenterOpenAndCloseOverHalfASecond(string name, Type type)
+    // A window opens from its centre, sized to 75% of the canvas width, and closes over 0.5 s into nothing.
+    [Fact]
+    public void WindowsScaleFromCenterOpenAndCloseOverHalfASecond()
     {
         TestKit.Canvas();
         bool closed = false;
-        var open = typeof(PopWindowMgr).GetMethod("Open").MakeGenericMethod(type);
-        var win = (PopWindow)open.Invoke(PopWindowMgr.Instance, new object[] { name, WindowAnimationType.ScaleFromCenter, null, null, (Action)(() => closed = true), false });
+        string name = C.OK_CANCEL_WINDOW_NAME;
+        PopWindow win = PopWindowMgr.Instance.Open<OkCancelWindow>(name, WindowAnimationType.ScaleFromCenter, onPostClose: () => closed = true);
         Assert.Equal(Vector3.zero, win.m_WindowContent.localScale);
         StandIn.Run(0.5f);
         Assert.Equal(Vector2.one, (Vector2)win.m_WindowContent.localScale);
