@@ -42,10 +42,6 @@ namespace DG.Tweening
         {
             foreach (var t in live.ToArray())
             {
-                if (t.nested)
-                {
-                    continue;
-                }
                 if (t.Alive)
                 {
                     t.elapsed += Time.deltaTime;
@@ -65,7 +61,7 @@ namespace DG.Tweening
         internal double elapsed;
         internal float delay;
         internal int loops = 1, lastLoop;
-        internal bool started, completed, nested;
+        internal bool started, completed;
         internal TweenCallback onComplete;
 
         internal abstract float Duration { get; }
@@ -180,7 +176,6 @@ namespace DG.Tweening
         {
             if (t != null)
             {
-                t.nested = true;
                 DOTween.Drop(t);
                 parts.Add((duration, t));
                 interval = t.Span;
@@ -205,12 +200,6 @@ namespace DG.Tweening
             {
                 parts[i].tween.Rewind();
             }
-        }
-
-        internal override void Rewind()
-        {
-            base.Rewind();
-            Restart();
         }
     }
 }

@@ -7,7 +7,7 @@ using Native = OpenCVForUnity.Native;
 
 namespace DlibFaceLandmarkDetector
 {
-    public class FaceLandmarkDetector : IDisposable
+    public class FaceLandmarkDetector
     {
         const long ModelBytes = 100 << 20;
         IntPtr handle;
@@ -22,7 +22,11 @@ namespace DlibFaceLandmarkDetector
 
         ~FaceLandmarkDetector()
         {
-            Dispose();
+            if (handle != IntPtr.Zero)
+            {
+                Native.rls_landmark_free(handle);
+                GC.RemoveMemoryPressure(ModelBytes);
+            }
         }
 
         public void SetImage(byte[] pixels, int width, int height, int bytesPerPixel)
@@ -56,16 +60,6 @@ namespace DlibFaceLandmarkDetector
                 points.Add(new Vector2(xy[i * 2], xy[i * 2 + 1]));
             }
             return points;
-        }
-
-        public void Dispose()
-        {
-            if (handle != IntPtr.Zero)
-            {
-                Native.rls_landmark_free(handle);
-                handle = IntPtr.Zero;
-                GC.RemoveMemoryPressure(ModelBytes);
-            }
         }
     }
 

@@ -31,8 +31,6 @@ namespace ImageAndVideoPicker
             {
                 onImageSelect = null;
                 onImageLoad = null;
-                onVideoSelect = null;
-                onError = null;
                 onCancel = null;
             };
         }
@@ -46,11 +44,6 @@ namespace ImageAndVideoPicker
             if (string.IsNullOrEmpty(path))
             {
                 PickerEventListener.onCancel?.Invoke();
-                return;
-            }
-            if (!File.Exists(path))
-            {
-                PickerEventListener.onError?.Invoke("File not found: " + path);
                 return;
             }
             Texture2D texture = new Texture2D(2, 2);

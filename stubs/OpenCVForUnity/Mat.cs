@@ -69,7 +69,6 @@ namespace OpenCVForUnity
     public static class CvType
     {
         public const int CV_8UC1 = 0;
-        public const int CV_8UC3 = 16;
         public const int CV_8UC4 = 24;
     }
 
@@ -91,10 +90,6 @@ namespace OpenCVForUnity
     public class Rect
     {
         public int x, y, width, height;
-
-        public Rect()
-        {
-        }
 
         public Rect(int x, int y, int width, int height)
         {

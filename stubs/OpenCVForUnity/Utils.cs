@@ -1,4 +1,4 @@
-// Replacement of OpenCVForUnity's Utils: files in StreamingAssets, and a texture's pixels into a Mat (rows flipped: textures are bottom-up).
+// Replacement of OpenCVForUnity's Utils: files in StreamingAssets, and a texture's pixels into an RGBA Mat (rows flipped: textures are bottom-up).
 using System;
 using System.IO;
 using UnityEngine;
@@ -15,10 +15,9 @@ namespace OpenCVForUnity
 
         public static void texture2DToMat(Texture2D texture2D, Mat mat)
         {
-            int cn = texture2D.format == TextureFormat.RGB24 ? 3 : 4;
-            if (mat.rows() != texture2D.height || mat.cols() != texture2D.width || mat.channels() != cn)
+            if (mat.rows() != texture2D.height || mat.cols() != texture2D.width || mat.channels() != 4)
             {
-                throw new ArgumentException("texture2DToMat: the Mat must have the texture's size and its " + cn + " channels");
+                throw new ArgumentException("texture2DToMat: the Mat must have the texture's size and 4 channels");
             }
             Color32[] colors = texture2D.GetPixels32();
             int i = 0;
@@ -30,10 +29,7 @@ namespace OpenCVForUnity
                     mat.pixels[i++] = p.r;
                     mat.pixels[i++] = p.g;
                     mat.pixels[i++] = p.b;
-                    if (cn == 4)
-                    {
-                        mat.pixels[i++] = p.a;
-                    }
+                    mat.pixels[i++] = p.a;
                 }
             }
         }

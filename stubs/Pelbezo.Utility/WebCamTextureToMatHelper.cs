@@ -45,11 +45,6 @@ namespace Pelbezo.Utility
             playing = false;
         }
 
-        public void Stop()
-        {
-            playing = false;
-        }
-
         public bool IsInited()
         {
             return inited;

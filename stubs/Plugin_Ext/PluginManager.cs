@@ -48,8 +48,6 @@ namespace Plugin_Ext
                 Instance.OnImageSaveSuccessed = Instance.OnImageSaveFailed = null;
                 Instance.OnShareDidSuccessed = Instance.OnShareDidFailed = null;
                 Instance.IsAdRemovedByIAP = false;
-                AdsPlugin.ShownAds.Clear();
-                AdsPlugin.Positions.Clear();
                 InternalSDK.Alerts.Clear();
                 SharePlugin.Sent.Clear();
                 Instance.sharePlugin.videoObjectName = null;
@@ -91,17 +89,12 @@ namespace Plugin_Ext
 
     public class AdsPlugin
     {
-        public static List<int> ShownAds = new List<int>();
-        public static List<(int adType, int position)> Positions = new List<(int, int)>();
-
         public void ShowAd(int adType)
         {
-            ShownAds.Add(adType);
         }
 
         public void SetPosition(int adType, int position)
         {
-            Positions.Add((adType, position));
         }
     }
 

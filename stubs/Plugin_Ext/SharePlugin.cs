@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Plugin_Ext
 {
-    public record Shared(string Kind, string Subject, string Message, byte[] Bytes, string Path);
+    public record Shared(string Kind, string Message, byte[] Bytes);
 
     public class SharePlugin
     {
@@ -59,22 +59,22 @@ namespace Plugin_Ext
 
         public void ShareToEmail(string subject, string msg, byte[] bytes)
         {
-            Share(new Shared("Email", subject, msg, bytes, null));
+            Share(new Shared("Email", msg, bytes));
         }
 
         public void ShareToMessage(string msg, byte[] bytes)
         {
-            Share(new Shared("Message", null, msg, bytes, null));
+            Share(new Shared("Message", msg, bytes));
         }
 
         public void ShareVideoToEmail(string subject, string msg, string path)
         {
-            Share(new Shared("Email", subject, msg, null, path));
+            Share(new Shared("Email", msg, null));
         }
 
         public void ShareVideoToMessage(string msg, string path)
         {
-            Share(new Shared("Message", null, msg, null, path));
+            Share(new Shared("Message", msg, null));
         }
 
         static void Share(Shared shared)

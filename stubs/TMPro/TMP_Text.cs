@@ -12,11 +12,7 @@ public class TMP_Text : MaskableGraphic
     public virtual string text
     {
         get => m_text;
-        set
-        {
-            m_text = value ?? "";
-            SetVerticesDirty();
-        }
+        set => m_text = value ?? "";
     }
 
     public void SetText(string text)

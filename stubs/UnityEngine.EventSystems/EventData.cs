@@ -5,10 +5,7 @@ public class BaseEventData
 {
     public BaseEventData(EventSystem eventSystem)
     {
-        this.eventSystem = eventSystem;
     }
-
-    public EventSystem eventSystem { get; }
 }
 
 public class PointerEventData : BaseEventData
@@ -17,17 +14,13 @@ public class PointerEventData : BaseEventData
     {
     }
 
-    public int pointerId { get; set; } = -1;
     public Vector2 position { get; set; }
-    public Vector2 pressPosition { get; set; }
-    public Vector2 delta { get; set; }
+    public Vector2 pressPosition { set { } }
 }
 
 public struct RaycastResult
 {
     public GameObject gameObject;
-    public Vector2 screenPosition;
-    public int depth;
 }
 
 public interface IPointerDownHandler

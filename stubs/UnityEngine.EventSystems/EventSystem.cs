@@ -23,8 +23,6 @@ public class EventSystem : UIBehaviour
         }
     }
 
-    public GameObject currentSelectedGameObject => m_Selected;
-
     public void SetSelectedGameObject(GameObject selected)
     {
         SetSelectedGameObject(selected, null);
@@ -48,18 +46,11 @@ public class EventSystem : UIBehaviour
         }
     }
 
-    public bool IsPointerOverGameObject()
-    {
-        var results = new List<RaycastResult>();
-        RaycastAll(new PointerEventData(this) { position = (Vector2)Input.mousePosition }, results);
-        return results.Count > 0;
-    }
-
     public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
     {
         raycastResults.Clear();
         var point = eventData.position;
-        var hits = new List<(Graphic graphic, int order, List<int> path)>();
+        var hits = new List<(Graphic graphic, List<int> path)>();
         foreach (var graphic in FindObjectsOfType<Graphic>())
         {
             if (!graphic.enabled || !graphic.gameObject.activeInHierarchy || !graphic.raycastTarget)
@@ -74,13 +65,12 @@ public class EventSystem : UIBehaviour
             {
                 continue;
             }
-            var root = RootCanvas(graphic.transform);
-            hits.Add((graphic, root != null ? root.sortingOrder : 0, HierarchyPath(graphic.transform)));
+            hits.Add((graphic, HierarchyPath(graphic.transform)));
         }
-        hits.Sort((a, b) => a.order != b.order ? b.order.CompareTo(a.order) : ComparePaths(b.path, a.path));
+        hits.Sort((a, b) => ComparePaths(b.path, a.path));
         foreach (var hit in hits)
         {
-            raycastResults.Add(new RaycastResult { gameObject = hit.graphic.gameObject, screenPosition = point });
+            raycastResults.Add(new RaycastResult { gameObject = hit.graphic.gameObject });
         }
     }
 
@@ -88,11 +78,6 @@ public class EventSystem : UIBehaviour
     {
         for (; t != null; t = t.parent)
         {
-            var group = t.GetComponent<CanvasGroup>();
-            if (group != null && group.enabled && !group.blocksRaycasts)
-            {
-                return false;
-            }
             var mask = t.GetComponent<Mask>();
             if (mask != null && mask.enabled && !Contains(mask.rectTransform, point))
             {

@@ -7,15 +7,7 @@ public abstract class UIBehaviour : MonoBehaviour
     {
     }
 
-    protected virtual void OnEnable()
-    {
-    }
-
     protected virtual void Start()
-    {
-    }
-
-    protected virtual void OnDisable()
     {
     }
 

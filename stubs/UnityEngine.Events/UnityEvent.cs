@@ -24,11 +24,6 @@ public abstract class UnityEventBase
         }
     }
 
-    protected void RemoveCall(Delegate call)
-    {
-        Calls.RemoveAll(d => d.Equals(call));
-    }
-
     protected Delegate[] PrepareInvoke()
     {
         return Calls.ToArray();
@@ -48,11 +43,6 @@ public class UnityEvent : UnityEventBase
         AddCall(call);
     }
 
-    public void RemoveListener(UnityAction call)
-    {
-        RemoveCall(call);
-    }
-
     public void Invoke()
     {
         foreach (UnityAction call in PrepareInvoke())
@@ -68,11 +58,6 @@ public abstract class UnityEvent<T0> : UnityEventBase
     public void AddListener(UnityAction<T0> call)
     {
         AddCall(call);
-    }
-
-    public void RemoveListener(UnityAction<T0> call)
-    {
-        RemoveCall(call);
     }
 
     public void Invoke(T0 arg0)

@@ -27,16 +27,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => m_Data?.name;
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.m_Data == b.m_Data;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.m_Data != b.m_Data;
-        }
     }
 
     public class SceneManager
@@ -73,12 +63,12 @@ namespace UnityEngine.SceneManagement
             return new Scene(s_Active);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName)
         {
-            s_Pending.Add(new Load { Op = new AsyncOperation(), Name = sceneName, Mode = mode, Sync = true });
+            s_Pending.Add(new Load { Op = new AsyncOperation(), Name = sceneName, Mode = LoadSceneMode.Single, Sync = true });
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var load = new Load { Op = new AsyncOperation(), Name = sceneName, Mode = mode };
             s_Pending.Add(load);
@@ -88,10 +78,6 @@ namespace UnityEngine.SceneManagement
         public static bool UnloadScene(string sceneName)
         {
             SceneData s = s_Loaded.Find(x => x.name == sceneName);
-            if (s == null || s_Loaded.Count == 1)
-            {
-                return false;
-            }
             foreach (GameObject go in GameObject.s_Live.ToArray())
             {
                 if (go.m_Transform.m_Parent is null && go.m_Scene == s)

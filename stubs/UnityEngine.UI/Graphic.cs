@@ -36,14 +36,7 @@ public abstract class Graphic : UIBehaviour
     public virtual Color color
     {
         get => m_Color;
-        set
-        {
-            if (m_Color != value)
-            {
-                m_Color = value;
-                SetVerticesDirty();
-            }
-        }
+        set => m_Color = value;
     }
 
     public virtual bool raycastTarget
@@ -55,14 +48,7 @@ public abstract class Graphic : UIBehaviour
     public virtual Material material
     {
         get => m_Material != null ? m_Material : defaultMaterial;
-        set
-        {
-            if (m_Material != value)
-            {
-                m_Material = value;
-                SetMaterialDirty();
-            }
-        }
+        set => m_Material = value;
     }
 
     public virtual Texture mainTexture => s_WhiteTexture;
@@ -83,28 +69,6 @@ public abstract class Graphic : UIBehaviour
         }
     }
 
-    public Canvas canvas
-    {
-        get
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var found = t.GetComponent<Canvas>();
-                if (found != null && found.enabled)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-    }
-
-    public virtual void SetAllDirty()
-    {
-        SetVerticesDirty();
-        SetMaterialDirty();
-    }
-
     public virtual void SetVerticesDirty()
     {
     }
@@ -113,17 +77,8 @@ public abstract class Graphic : UIBehaviour
     {
     }
 
-    // The quad of the rect, corners from bottom-left clockwise, as Unity's legacy mesh generation gives it.
     protected virtual void OnPopulateMesh(Mesh m)
     {
-        var r = rectTransform.rect;
-        m.vertices = new[]
-        {
-            new Vector3(r.x, r.y), new Vector3(r.x, r.y + r.height),
-            new Vector3(r.x + r.width, r.y + r.height), new Vector3(r.x + r.width, r.y)
-        };
-        m.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
-        m.SetTriangles(new[] { 0, 1, 2, 2, 3, 0 }, 0);
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Image, RawImage and Text (plain: nothing is drawn; sprite, fill, texture and text are kept).
+// Stand-in of Unity's Image, RawImage and Text (plain: nothing is drawn; fill and texture are kept).
 using System;
 
 namespace UnityEngine.UI;
@@ -6,31 +6,17 @@ namespace UnityEngine.UI;
 public class Image : MaskableGraphic
 {
     [SerializeField]
-    Sprite m_Sprite;
-    [SerializeField]
     float m_FillAmount = 1f;
 
     public Sprite sprite
     {
-        get => m_Sprite;
-        set
-        {
-            if (m_Sprite != value)
-            {
-                m_Sprite = value;
-                SetAllDirty();
-            }
-        }
+        set { }
     }
 
     public float fillAmount
     {
         get => m_FillAmount;
-        set
-        {
-            m_FillAmount = Math.Clamp(value, 0f, 1f);
-            SetVerticesDirty();
-        }
+        set => m_FillAmount = Math.Clamp(value, 0f, 1f);
     }
 }
 
@@ -38,30 +24,11 @@ public class RawImage : MaskableGraphic
 {
     [SerializeField]
     Texture m_Texture;
-    [SerializeField]
-    Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
     public Texture texture
     {
         get => m_Texture;
-        set
-        {
-            if (m_Texture != value)
-            {
-                m_Texture = value;
-                SetMaterialDirty();
-            }
-        }
-    }
-
-    public Rect uvRect
-    {
-        get => m_UVRect;
-        set
-        {
-            m_UVRect = value;
-            SetVerticesDirty();
-        }
+        set => m_Texture = value;
     }
 
     public override Texture mainTexture
@@ -79,16 +46,4 @@ public class RawImage : MaskableGraphic
 
 public class Text : MaskableGraphic
 {
-    [SerializeField]
-    string m_Text = "";
-
-    public virtual string text
-    {
-        get => m_Text;
-        set
-        {
-            m_Text = value ?? "";
-            SetVerticesDirty();
-        }
-    }
 }

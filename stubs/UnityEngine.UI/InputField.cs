@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI;
 
-public class InputField : Selectable, IPointerClickHandler
+public class InputField : Selectable
 {
     [Serializable]
     public class SubmitEvent : UnityEvent<string>
@@ -20,30 +20,14 @@ public class InputField : Selectable, IPointerClickHandler
     SubmitEvent m_OnEndEdit = new SubmitEvent();
     bool m_Focused;
 
-    public Text textComponent
-    {
-        get => m_TextComponent;
-        set => m_TextComponent = value;
-    }
+    public Text textComponent => m_TextComponent;
 
     public string text
     {
-        get => m_Text;
-        set
-        {
-            m_Text = value ?? "";
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = m_Text;
-            }
-        }
+        set => m_Text = value ?? "";
     }
 
-    public SubmitEvent onEndEdit
-    {
-        get => m_OnEndEdit;
-        set => m_OnEndEdit = value;
-    }
+    public SubmitEvent onEndEdit => m_OnEndEdit;
 
     public bool isFocused => m_Focused;
 

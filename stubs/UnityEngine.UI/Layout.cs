@@ -48,11 +48,7 @@ public class GridLayoutGroup : UIBehaviour
         set => m_CellSize = value;
     }
 
-    public Vector2 spacing
-    {
-        get => m_Spacing;
-        set => m_Spacing = value;
-    }
+    public Vector2 spacing => m_Spacing;
 
     void SetLayout()
     {
@@ -88,10 +84,6 @@ public class ScrollRect : UIBehaviour
     RectTransform m_Content;
     [SerializeField]
     RectTransform m_Viewport;
-    [SerializeField]
-    bool m_Horizontal = true;
-    [SerializeField]
-    bool m_Vertical = true;
 
     public RectTransform content
     {
@@ -103,83 +95,5 @@ public class ScrollRect : UIBehaviour
     {
         get => m_Viewport;
         set => m_Viewport = value;
-    }
-
-    public bool horizontal
-    {
-        get => m_Horizontal;
-        set => m_Horizontal = value;
-    }
-
-    public bool vertical
-    {
-        get => m_Vertical;
-        set => m_Vertical = value;
-    }
-
-    RectTransform viewRect => m_Viewport != null ? m_Viewport : GetComponent<RectTransform>();
-
-    public float horizontalNormalizedPosition
-    {
-        get => GetNormalizedPosition(0);
-        set => SetNormalizedPosition(value, 0);
-    }
-
-    public float verticalNormalizedPosition
-    {
-        get => GetNormalizedPosition(1);
-        set => SetNormalizedPosition(value, 1);
-    }
-
-    // World-space min and size of the content and the view along an axis (0 = x, 1 = y).
-    void Bounds(int axis, out float contentMin, out float contentSize, out float viewMin, out float viewSize)
-    {
-        var c = new Vector3[4];
-        var v = new Vector3[4];
-        m_Content.GetWorldCorners(c);
-        viewRect.GetWorldCorners(v);
-        contentMin = axis == 0 ? c[0].x : c[0].y;
-        contentSize = (axis == 0 ? c[2].x : c[2].y) - contentMin;
-        viewMin = axis == 0 ? v[0].x : v[0].y;
-        viewSize = (axis == 0 ? v[2].x : v[2].y) - viewMin;
-    }
-
-    float GetNormalizedPosition(int axis)
-    {
-        if (m_Content == null)
-        {
-            return 0;
-        }
-        Bounds(axis, out float contentMin, out float contentSize, out float viewMin, out float viewSize);
-        if (contentSize <= viewSize)
-        {
-            return viewMin > contentMin ? 1 : 0;
-        }
-        return (viewMin - contentMin) / (contentSize - viewSize);
-    }
-
-    void SetNormalizedPosition(float value, int axis)
-    {
-        if (m_Content == null)
-        {
-            return;
-        }
-        Bounds(axis, out float contentMin, out float contentSize, out float viewMin, out float viewSize);
-        float offset = viewMin - value * (contentSize - viewSize) - contentMin;
-        if (offset == 0)
-        {
-            return;
-        }
-        var scale = m_Content.parent != null ? m_Content.parent.lossyScale : new Vector3(1, 1, 1);
-        var position = m_Content.anchoredPosition;
-        if (axis == 0)
-        {
-            position.x += scale.x != 0 ? offset / scale.x : offset;
-        }
-        else
-        {
-            position.y += scale.y != 0 ? offset / scale.y : offset;
-        }
-        m_Content.anchoredPosition = position;
     }
 }

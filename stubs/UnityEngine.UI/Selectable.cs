@@ -9,16 +9,11 @@ public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     public enum Transition
     {
-        None,
-        ColorTint,
-        SpriteSwap,
-        Animation
+        None
     }
 
     [SerializeField]
     bool m_Interactable = true;
-    [SerializeField]
-    Transition m_Transition = Transition.ColorTint;
 
     public bool interactable
     {
@@ -28,8 +23,7 @@ public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public Transition transition
     {
-        get => m_Transition;
-        set => m_Transition = value;
+        set { }
     }
 
     public virtual void OnPointerDown(PointerEventData eventData)
@@ -55,9 +49,5 @@ public class Button : Selectable
     [SerializeField]
     ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-    public ButtonClickedEvent onClick
-    {
-        get => m_OnClick;
-        set => m_OnClick = value;
-    }
+    public ButtonClickedEvent onClick => m_OnClick;
 }

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Application, RuntimePlatform, Screen, SystemInfo, QualitySettings and Handheld (plain Android device; OpenURL, Quit and movies recorded; Java statics fed by tests).
+// Stand-in of Unity's Application, RuntimePlatform, Screen, SystemInfo, QualitySettings and Handheld (plain Android device; OpenURL and Quit recorded; Java statics fed by tests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +28,7 @@ namespace UnityEngine
 
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
 
         public static void OpenURL(string url)
         {
@@ -38,13 +38,6 @@ namespace UnityEngine
         public static void Quit()
         {
             QuitCalled = true;
-            foreach (MonoBehaviour b in StandIn.s_Behaviours.ToArray())
-            {
-                if (b.Live)
-                {
-                    b.Send("OnApplicationQuit");
-                }
-            }
         }
 
         public static void CaptureScreenshot(string filename)
@@ -57,12 +50,7 @@ namespace UnityEngine
         {
             OpenedUrls.Clear();
             QuitCalled = false;
-            targetFrameRate = -1;
-            Screen.s_Width = 1080;
-            Screen.s_Height = 1920;
             QualitySettings.antiAliasing = 2;
-            Input.multiTouchEnabled = true;
-            Handheld.PlayedMovies.Clear();
             AndroidJavaObject.Statics.Clear();
         }
     }
@@ -76,17 +64,9 @@ namespace UnityEngine
 
     public sealed class Screen
     {
-        internal static int s_Width = 1080, s_Height = 1920;
+        public static int width => 1080;
 
-        public static int width => s_Width;
-
-        public static int height => s_Height;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-        }
+        public static int height => 1920;
     }
 
     public sealed class SystemInfo
@@ -101,29 +81,20 @@ namespace UnityEngine
 
     public class Handheld
     {
-        public static List<string> PlayedMovies = new List<string>();
-
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
         {
-            PlayedMovies.Add(path);
             return true;
         }
     }
 
     public enum FullScreenMovieControlMode
     {
-        Full = 0,
-        Minimal = 1,
-        CancelOnInput = 2,
-        Hidden = 3
+        Full = 0
     }
 
     public enum FullScreenMovieScalingMode
     {
-        None = 0,
-        AspectFit = 1,
-        AspectFill = 2,
-        Fill = 3
+        AspectFill = 2
     }
 
     public class AndroidJavaObject
@@ -131,7 +102,7 @@ namespace UnityEngine
         public static Dictionary<(string className, string fieldName), object> Statics = new Dictionary<(string, string), object>();
         readonly string m_ClassName;
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             m_ClassName = className;
         }

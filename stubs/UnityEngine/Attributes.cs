@@ -1,4 +1,4 @@
-// Stand-in of Unity's script attributes and the Space enum (plain markers; AddComponent reads RequireComponent and DisallowMultipleComponent).
+// Stand-in of Unity's script attributes and the Space enum (plain markers; AddComponent reads RequireComponent).
 using System;
 
 namespace UnityEngine
@@ -34,11 +34,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 

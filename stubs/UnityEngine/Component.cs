@@ -1,6 +1,4 @@
 // Stand-in of Unity's Component and Behaviour (plain: a component lives on one GameObject; enabled drives OnEnable/OnDisable).
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -21,34 +19,9 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
+        public T[] GetComponentsInChildren<T>()
         {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            m_GameObject.SendMessage(methodName, value);
+            return m_GameObject.GetComponentsInChildren<T>();
         }
 
         internal virtual void Kill()

@@ -6,16 +6,14 @@ namespace UnityEngine
 {
     public sealed class Coroutine
     {
-        internal readonly MonoBehaviour m_Owner;
         internal readonly IEnumerator m_Routine;
         internal bool m_Done;
         object m_Wait;
         int m_Frame;
         double m_Until;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        internal Coroutine(IEnumerator routine)
         {
-            m_Owner = owner;
             m_Routine = routine;
         }
 
@@ -29,8 +27,6 @@ namespace UnityEngine
                 }
                 switch (m_Wait)
                 {
-                    case Coroutine c:
-                        return c.m_Done;
                     case AsyncOperation op:
                         return op.isDone;
                     case WaitForSeconds:
@@ -62,10 +58,6 @@ namespace UnityEngine
             if (m_Wait is WaitForSeconds w)
             {
                 m_Until = StandIn.s_Time + w.m_Seconds;
-            }
-            else if (m_Wait is IEnumerator nested)
-            {
-                m_Wait = m_Owner.StartCoroutine(nested);
             }
         }
     }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -10,17 +9,13 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal static readonly List<GameObject> s_Live = new List<GameObject>();
-        internal static int s_Building, s_PrefabMode;
+        internal static int s_PrefabMode;
         internal static GameObject s_Constructing;
 
         internal readonly List<Component> m_Components = new List<Component>();
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true, m_Prefab;
         internal SceneData m_Scene;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -63,8 +58,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene => new Scene(m_Transform.root.m_GameObject.m_Scene);
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value)
@@ -86,7 +79,7 @@ namespace UnityEngine
 
         internal static void Activate(GameObject go)
         {
-            if (go.m_Prefab || s_Building > 0)
+            if (go.m_Prefab)
             {
                 return;
             }
@@ -154,11 +147,6 @@ namespace UnityEngine
             {
                 c = (Component)Activator.CreateInstance(type, true);
             }
-            catch (TargetInvocationException e)
-            {
-                ExceptionDispatchInfo.Throw(e.InnerException);
-                throw;
-            }
             finally
             {
                 s_Constructing = prev;
@@ -181,19 +169,7 @@ namespace UnityEngine
             m_Transform = rt;
             rt.m_LocalRotation = old.m_LocalRotation;
             rt.m_LocalScale = old.m_LocalScale;
-            rt.m_Children = old.m_Children;
-            foreach (Transform t in rt.m_Children)
-            {
-                t.m_Parent = rt;
-            }
-            if (old.m_Parent is not null)
-            {
-                rt.m_Parent = old.m_Parent;
-                rt.m_Parent.m_Children[rt.m_Parent.m_Children.IndexOf(old)] = rt;
-            }
             rt.localPosition = old.m_LocalPosition;
-            old.m_Children = new List<Transform>();
-            old.m_Parent = null;
             old.m_Destroyed = true;
         }
 
@@ -204,23 +180,14 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == typeof(Transform))
-            {
-                return null;
-            }
             if (componentType == typeof(RectTransform))
             {
                 SwapToRectTransform();
                 return m_Transform;
             }
-            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) is not null)
-            {
-                Debug.LogError("Can't add component '" + componentType.Name + "' to " + m_Name + " because it doesn't allow multiple instances of the same type.");
-                return null;
-            }
             AddRequired(componentType);
             Component c = Attach(componentType);
-            if (c is MonoBehaviour mb && !m_Prefab && s_Building == 0 && activeInHierarchy)
+            if (c is MonoBehaviour mb && !m_Prefab && activeInHierarchy)
             {
                 mb.Wake();
             }
@@ -272,35 +239,16 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            foreach (Component c in m_Components)
-            {
-                if (c is T x)
-                {
-                    list.Add(x);
-                }
-            }
+            Collect(list);
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        void Collect<T>(List<T> list)
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(list, includeInactive);
-            return list.ToArray();
-        }
-
-        void Collect<T>(List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
             {
                 return;
             }
@@ -313,43 +261,24 @@ namespace UnityEngine
             }
             foreach (Transform t in m_Transform.m_Children)
             {
-                t.m_GameObject.Collect(list, includeInactive);
+                t.m_GameObject.Collect(list);
             }
         }
 
-        public T GetComponentInParent<T>()
+        public void SendMessage(string methodName)
         {
-            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
-            {
-                if (t.m_GameObject.activeInHierarchy && t.m_GameObject.GetComponent<T>() is T x)
-                {
-                    return x;
-                }
-            }
-            return default;
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            bool received = false;
             foreach (Component c in m_Components.ToArray())
             {
-                if (c is MonoBehaviour mb && MonoBehaviour.FindMethod(mb.GetType(), methodName, value) is MethodInfo m)
+                if (c is MonoBehaviour mb && MonoBehaviour.FindMethod(mb.GetType(), methodName) is MethodInfo m)
                 {
-                    received = true;
-                    mb.Call(m, m.GetParameters().Length == 0 ? null : new[] { value });
+                    mb.Call(m);
                 }
-            }
-            if (!received)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
         }
 
         public static GameObject Find(string name)
         {
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.TrimStart('/').Split('/');
+            string[] parts = name.Split('/');
             foreach (GameObject go in s_Live)
             {
                 Transform t = go.m_Transform, top = t;
@@ -360,7 +289,7 @@ namespace UnityEngine
                     t = t.m_Parent;
                 }
                 // As in Unity, a path needs only its first object active; below it, it is followed as Transform.Find does.
-                if (i < 0 && top.m_GameObject.activeInHierarchy && (!rooted || t is null))
+                if (i < 0 && top.m_GameObject.activeInHierarchy)
                 {
                     return go;
                 }

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Input, Touch, TouchPhase and KeyCode (plain: read from the StandIn feeds; down/up edges against the previous frame).
+// Stand-in of Unity's Input, Touch, TouchPhase and KeyCode (plain: read from the StandIn feeds; down edges against the previous frame).
 namespace UnityEngine
 {
     public class Input
@@ -16,19 +16,9 @@ namespace UnityEngine
             return StandIn.Touches[index];
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return StandIn.Keys.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return StandIn.Keys.Contains(key) && !StandIn.s_PrevKeys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return !StandIn.Keys.Contains(key) && StandIn.s_PrevKeys.Contains(key);
         }
 
         public static bool GetMouseButton(int button)
@@ -39,11 +29,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button)
         {
             return StandIn.MouseButtons[button] && !StandIn.s_PrevMouse[button];
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return !StandIn.MouseButtons[button] && StandIn.s_PrevMouse[button];
         }
     }
 
@@ -62,14 +47,11 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Stationary = 2
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 }

@@ -7,13 +7,11 @@ namespace UnityEngine
     {
         Vector3[] m_Vertices = new Vector3[0];
         Vector2[] m_Uv = new Vector2[0];
-        int[] m_Triangles = new int[0];
 
         public Mesh() { }
 
         public Vector3[] vertices
         {
-            get { return (Vector3[])m_Vertices.Clone(); }
             set { m_Vertices = (Vector3[])value.Clone(); }
         }
 
@@ -21,12 +19,6 @@ namespace UnityEngine
         {
             get { return (Vector2[])m_Uv.Clone(); }
             set { m_Uv = (Vector2[])value.Clone(); }
-        }
-
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-            set { m_Triangles = (int[])value.Clone(); }
         }
 
         public void SetVertices(List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); }
@@ -39,7 +31,7 @@ namespace UnityEngine
             }
         }
 
-        public void SetTriangles(int[] triangles, int submesh) { m_Triangles = (int[])triangles.Clone(); }
+        public void SetTriangles(int[] triangles, int submesh) { }
 
         public Bounds bounds
         {

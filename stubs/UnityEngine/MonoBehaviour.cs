@@ -24,19 +24,13 @@ namespace UnityEngine
 
         internal bool Live => !m_Destroyed && m_GameObject is not null && m_GameObject.activeInHierarchy;
 
-        internal static MethodInfo FindMethod(Type type, string name, object arg, bool loose = true)
+        internal static MethodInfo FindMethod(Type type, string name)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(Declared))
                 {
-                    if (m.Name != name || m.IsGenericMethodDefinition)
-                    {
-                        continue;
-                    }
-                    ParameterInfo[] ps = m.GetParameters();
-                    if ((ps.Length == 0 && (loose || arg == null))
-                        || (ps.Length == 1 && (arg == null ? loose && !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))))
+                    if (m.Name == name && m.GetParameters().Length == 0)
                     {
                         return m;
                     }
@@ -45,33 +39,28 @@ namespace UnityEngine
             return null;
         }
 
-        internal bool Send(string name, object arg = null)
+        internal void Send(string name)
         {
             MethodInfo m;
             lock (s_Magic)
             {
                 if (!s_Magic.TryGetValue((GetType(), name), out m))
                 {
-                    m = FindMethod(GetType(), name, arg, false);
+                    m = FindMethod(GetType(), name);
                     s_Magic[(GetType(), name)] = m;
                 }
             }
-            if (m == null)
+            if (m != null)
             {
-                return false;
+                Call(m);
             }
-            Call(m, m.GetParameters().Length == 0 ? null : new[] { arg });
-            return true;
         }
 
-        internal void Call(MethodInfo m, object[] args)
+        internal void Call(MethodInfo m)
         {
             try
             {
-                if (m.Invoke(this, args) is IEnumerator e)
-                {
-                    StartCoroutine(e);
-                }
+                m.Invoke(this, null);
             }
             catch (TargetInvocationException e)
             {
@@ -152,53 +141,21 @@ namespace UnityEngine
             m_Coroutines.RemoveAll(c => c.m_Done);
             foreach (Timer t in m_Timers.ToArray())
             {
-                if (!m_Timers.Contains(t) || StandIn.s_Time + 1e-6 < t.At || !Live)
+                if (StandIn.s_Time + 1e-6 < t.At || !Live)
                 {
                     continue;
                 }
-                if (t.Rate > 0)
-                {
-                    t.At += t.Rate;
-                }
-                else
-                {
-                    m_Timers.Remove(t);
-                }
-                MethodInfo m = FindMethod(GetType(), t.Name, null);
-                if (m == null)
-                {
-                    Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + t.Name + " couldn't be called.");
-                }
-                else
-                {
-                    Call(m, m.GetParameters().Length == 0 ? null : new object[1]);
-                }
+                t.At += t.Rate;
+                Call(FindMethod(GetType(), t.Name));
             }
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null)
-            {
-                return null;
-            }
-            if (!Live || m_GameObject.m_Prefab)
-            {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-                return null;
-            }
-            var co = new Coroutine(this, routine);
+            var co = new Coroutine(routine);
             m_Coroutines.Add(co);
             co.Step();
             return co;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.m_Done = true;
-            }
         }
 
         public void StopAllCoroutines()
@@ -209,24 +166,9 @@ namespace UnityEngine
             }
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            m_Timers.Add(new Timer { Name = methodName, At = StandIn.s_Time + time, Rate = -1 });
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             m_Timers.Add(new Timer { Name = methodName, At = StandIn.s_Time + time, Rate = repeatRate });
-        }
-
-        public void CancelInvoke()
-        {
-            m_Timers.Clear();
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            m_Timers.RemoveAll(t => t.Name == methodName);
         }
 
         public static void print(object message)

@@ -1,9 +1,7 @@
 // Stand-in of Unity's Object: name, fake null, Instantiate (deep copy of a GameObject tree), Destroy, DontDestroyOnLoad, FindObjectOfType(s).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -27,11 +25,6 @@ namespace UnityEngine
                     m_Name = value;
                 }
             }
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
         }
 
         static bool Dead(Object o)
@@ -63,9 +56,9 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyObject(Object obj, float t = 0f)
+        public static void DestroyObject(Object obj)
         {
-            Destroy(obj, t);
+            Destroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -77,10 +70,6 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 go.DestroyTree();
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed.");
             }
             else if (obj is Component c)
             {
@@ -94,11 +83,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.m_GameObject;
-            if (!Dead(go) && !go.m_Prefab)
-            {
-                go.m_Transform.root.m_GameObject.m_Scene = SceneManager.s_DontDestroy;
-            }
+            ((GameObject)target).m_Transform.root.m_GameObject.m_Scene = SceneManager.s_DontDestroy;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -116,10 +101,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (go is T g)
-                {
-                    list.Add(g);
-                }
                 foreach (Component c in go.m_Components)
                 {
                     if (c is T x && !c.m_Destroyed)
@@ -133,77 +114,34 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, false, default, default);
+            return (T)Clone(original);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        static Object Clone(Object original)
         {
-            return (T)Clone(original, parent, false, false, default, default);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, false, default, default);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, false, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, true, position, rotation);
-        }
-
-        static Object Clone(Object original, Transform parent, bool worldStays, bool placed, Vector3 position, Quaternion rotation)
-        {
-            if (Dead(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
-            if (source is null)
+            if (original is not GameObject source)
             {
                 return CloneAsset(original);
             }
             var map = new Dictionary<Object, Object>();
-            GameObject copy;
-            GameObject.s_Building++;
-            try
+            GameObject copy = CopyTree(source, map);
+            foreach (var pair in map)
             {
-                copy = CopyTree(source, map);
-                foreach (var pair in map)
+                if (pair.Key is Component c && !(c is Transform))
                 {
-                    if (pair.Key is Component c && !(c is Transform))
+                    if (c is Behaviour b)
                     {
-                        if (c is Behaviour b)
-                        {
-                            ((Behaviour)pair.Value).m_Enabled = b.m_Enabled;
-                        }
-                        CopyFields(c, pair.Value, map);
+                        ((Behaviour)pair.Value).m_Enabled = b.m_Enabled;
                     }
-                }
-                copy.m_Name = source.m_Name + "(Clone)";
-                if (parent is not null)
-                {
-                    copy.m_Transform.SetParent(parent, worldStays);
-                }
-                if (placed)
-                {
-                    copy.m_Transform.position = position;
-                    copy.m_Transform.rotation = rotation;
+                    CopyFields(c, pair.Value, map);
                 }
             }
-            finally
-            {
-                GameObject.s_Building--;
-            }
+            copy.m_Name = source.m_Name + "(Clone)";
             if (copy.activeInHierarchy)
             {
                 GameObject.Activate(copy);
             }
-            return original is GameObject ? copy : map[original];
+            return copy;
         }
 
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
@@ -242,7 +180,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.IsInitOnly && !engine) || f.IsDefined(typeof(NonSerializedAttribute)) || !Copyable(f.FieldType)
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || !Copyable(f.FieldType)
                         || (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField))))
                     {
                         continue;
@@ -258,14 +196,6 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (t.IsArray)
-            {
-                return t.GetArrayRank() == 1 && Copyable(t.GetElementType());
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return Copyable(t.GetGenericArguments()[0]);
-            }
             return t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
                 && !(t.Namespace ?? "").StartsWith("System");
         }
@@ -279,75 +209,22 @@ namespace UnityEngine
                     return v;
                 case Object o:
                     return map.TryGetValue(o, out Object m) ? m : o;
-                case Array a:
-                    var na = (Array)a.Clone();
-                    if (!a.GetType().GetElementType().IsValueType)
-                    {
-                        for (int i = 0; i < a.Length; i++)
-                        {
-                            na.SetValue(CopyValue(a.GetValue(i), map), i);
-                        }
-                    }
-                    return na;
-                case IList l when v.GetType().IsGenericType:
-                    var nl = (IList)Activator.CreateInstance(v.GetType());
-                    foreach (object e in l)
-                    {
-                        nl.Add(CopyValue(e, map));
-                    }
-                    return nl;
             }
             if (v.GetType().IsValueType)
             {
                 return v;
             }
-            object copy = CreateBlank(v.GetType());
+            object copy = Activator.CreateInstance(v.GetType(), true);
             CopyFields(v, copy, map);
             return copy;
-        }
-
-        internal static object CreateBlank(Type t)
-        {
-            try
-            {
-                return Activator.CreateInstance(t, true);
-            }
-            catch (MissingMethodException)
-            {
-                return RuntimeHelpers.GetUninitializedObject(t);
-            }
         }
 
         static Object CloneAsset(Object original)
         {
             Type t = original.GetType();
             ConstructorInfo ctor = t.GetConstructor(new[] { t });
-            Object copy;
-            if (ctor != null)
-            {
-                copy = (Object)ctor.Invoke(new object[] { original });
-            }
-            else
-            {
-                copy = (Object)original.MemberwiseClone();
-                for (Type k = t; k != typeof(Object); k = k.BaseType)
-                {
-                    foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        object v = f.GetValue(copy);
-                        if (v is Array a)
-                        {
-                            f.SetValue(copy, a.Clone());
-                        }
-                        else if (v is ICollection && v.GetType().IsGenericType)
-                        {
-                            f.SetValue(copy, Activator.CreateInstance(v.GetType(), v));
-                        }
-                    }
-                }
-            }
+            Object copy = ctor != null ? (Object)ctor.Invoke(new object[] { original }) : (Object)original.MemberwiseClone();
             copy.m_Name = original.m_Name + "(Clone)";
-            copy.m_Destroyed = false;
             return copy;
         }
     }

@@ -47,20 +47,15 @@ namespace UnityEngine
             Put(key, "s:" + value);
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key, int defaultValue)
         {
             string v = Get(key, "i:");
             return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key, string defaultValue)
         {
             return Get(key, "s:") ?? defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Data.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)

@@ -9,11 +9,9 @@ namespace UnityEngine
 
         public float x { get { return m_X; } set { m_X = value; } }
         public float y { get { return m_Y; } set { m_Y = value; } }
-        public float width { get { return m_Width; } set { m_Width = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
-        public Vector2 position { get { return new Vector2(m_X, m_Y); } set { m_X = value.x; m_Y = value.y; } }
-        public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
-        public Vector2 center { get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); } }
+        public float width { get { return m_Width; } }
+        public float height { get { return m_Height; } }
+        public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
         public float xMin { get { return System.Math.Min(m_X, m_X + m_Width); } }
         public float xMax { get { return System.Math.Max(m_X, m_X + m_Width); } }
         public float yMin { get { return System.Math.Min(m_Y, m_Y + m_Height); } }

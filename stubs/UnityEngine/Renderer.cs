@@ -1,4 +1,4 @@
-// Stand-in of Unity's Renderer (plain: holds materials and sorting, nothing is drawn).
+// Stand-in of Unity's Renderer (plain: holds materials, nothing is drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -59,8 +59,8 @@ namespace UnityEngine
             }
         }
 
-        public int sortingOrder { get; set; }
+        public int sortingOrder { set { } }
 
-        public string sortingLayerName { get; set; } = "Default";
+        public string sortingLayerName { set { } }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in of Unity's Resources and TextAsset: TextAssets, prefab files (JSON) and art placeholders read from the output's Resources folder.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -43,18 +42,9 @@ namespace UnityEngine
 
         internal static Object LoadAsset(string path, Type type)
         {
-            if (s_Cache.TryGetValue((type, path), out Object cached) && cached)
+            if (!s_Cache.TryGetValue((type, path), out Object o))
             {
-                return cached;
-            }
-            Object o = Read(path, type);
-            if (o is null)
-            {
-                s_Cache.Remove((type, path));
-            }
-            else
-            {
-                s_Cache[(type, path)] = o;
+                s_Cache[(type, path)] = o = Read(path, type);
             }
             return o;
         }
@@ -69,24 +59,10 @@ namespace UnityEngine
             }
             if (type == typeof(TextAsset))
             {
-                string found = new[] { ".json", ".txt" }.Select(e => file + e).FirstOrDefault(File.Exists);
-                return found == null ? null : new TextAsset(File.ReadAllText(found)) { name = last };
-            }
-            if (typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
-            {
-                return null;
+                return File.Exists(file + ".json") ? new TextAsset(File.ReadAllText(file + ".json")) { name = last } : null;
             }
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = last;
-            if (asset is Texture2D tex)
-            {
-                string image = new[] { ".png", ".jpg" }.Select(e => file + e).FirstOrDefault(File.Exists);
-                if (image != null)
-                {
-                    tex.LoadImage(File.ReadAllBytes(image));
-                    tex.name = last;
-                }
-            }
             return asset;
         }
 
@@ -97,7 +73,7 @@ namespace UnityEngine
             GameObject.s_PrefabMode++;
             try
             {
-                GameObject root = Build(doc.RootElement, null, built, file);
+                GameObject root = Build(doc.RootElement, null, built);
                 foreach (var (target, e) in built)
                 {
                     Fill(target, e, root);
@@ -110,24 +86,14 @@ namespace UnityEngine
             }
         }
 
-        static GameObject Build(JsonElement e, Transform parent, List<(object, JsonElement)> built, string file)
+        static GameObject Build(JsonElement e, Transform parent, List<(object, JsonElement)> built)
         {
             var go = new GameObject(e.TryGetProperty("name", out JsonElement n) ? n.GetString() : "GameObject");
-            if (e.TryGetProperty("active", out JsonElement a) && !a.GetBoolean())
-            {
-                go.m_ActiveSelf = false;
-            }
             if (e.TryGetProperty("components", out JsonElement cs))
             {
                 foreach (JsonElement ce in cs.EnumerateArray())
                 {
-                    string typeName = ce.GetProperty("type").GetString();
-                    Type type = FindType(typeName);
-                    if (type == null)
-                    {
-                        Debug.LogError(file + ": unknown component type " + typeName);
-                        continue;
-                    }
+                    Type type = FindType(ce.GetProperty("type").GetString());
                     if (typeof(Transform).IsAssignableFrom(type))
                     {
                         if (type == typeof(RectTransform))
@@ -154,7 +120,7 @@ namespace UnityEngine
             {
                 foreach (JsonElement ch in children.EnumerateArray())
                 {
-                    Build(ch, go.m_Transform, built, file);
+                    Build(ch, go.m_Transform, built);
                 }
             }
             return go;
@@ -204,51 +170,22 @@ namespace UnityEngine
                 {
                     field.SetValue(target, Convert(p.Value, field.FieldType, root));
                 }
-                else if (prop != null && prop.SetMethod != null && prop.SetMethod.IsPublic)
-                {
-                    prop.SetValue(target, Convert(p.Value, prop.PropertyType, root));
-                }
                 else
                 {
-                    Debug.LogError("Prefab " + root.m_Name + ": " + target.GetType().Name + " has no settable member " + p.Name);
+                    prop.SetValue(target, Convert(p.Value, prop.PropertyType, root));
                 }
             }
         }
 
         static object Convert(JsonElement v, Type t, GameObject root)
         {
-            if (v.ValueKind == JsonValueKind.Null)
-            {
-                return t.IsValueType ? Activator.CreateInstance(t) : null;
-            }
-            if (t == typeof(string))
-            {
-                return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
-            }
-            if (t.IsEnum)
-            {
-                return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());
-            }
             if (t == typeof(bool))
             {
                 return v.GetBoolean();
             }
-            if (t.IsPrimitive)
-            {
-                return System.Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
-            }
             if (typeof(Object).IsAssignableFrom(t))
             {
-                string s = v.GetString();
-                if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
-                {
-                    return LoadAsset(s, t);
-                }
-                Transform found = s.Length == 0 ? root.m_Transform : root.m_Transform.Find(s);
-                if (found is null)
-                {
-                    return null;
-                }
+                Transform found = root.m_Transform.Find(v.GetString());
                 return t == typeof(GameObject) ? found.m_GameObject : found.m_GameObject.GetComponent(t);
             }
             if (t.IsArray)
@@ -262,44 +199,15 @@ namespace UnityEngine
                 }
                 return arr;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var list = (IList)Activator.CreateInstance(t);
-                foreach (JsonElement x in v.EnumerateArray())
-                {
-                    list.Add(Convert(x, t.GetGenericArguments()[0], root));
-                }
-                return list;
-            }
-            if (v.ValueKind == JsonValueKind.Array)
-            {
-                List<double> nums = v.EnumerateArray().Select(x => x.GetDouble()).ToList();
-                nums.Add(t.Name == "Color32" ? 255 : t.Name == "Color" ? 1 : 0);
-                foreach (int count in new[] { nums.Count - 1, nums.Count })
-                {
-                    foreach (ConstructorInfo c in t.GetConstructors())
-                    {
-                        ParameterInfo[] ps = c.GetParameters();
-                        if (ps.Length == count && ps.All(q => q.ParameterType.IsPrimitive))
-                        {
-                            return c.Invoke(ps.Select((q, i) => System.Convert.ChangeType(nums[i], q.ParameterType, CultureInfo.InvariantCulture)).ToArray());
-                        }
-                    }
-                }
-            }
-            object o = t.IsValueType ? Activator.CreateInstance(t) : Object.CreateBlank(t);
-            Fill(o, v, root);
-            return o;
+            double[] nums = v.EnumerateArray().Select(x => x.GetDouble()).ToArray();
+            ConstructorInfo c = t.GetConstructors().First(k => k.GetParameters().Length == nums.Length);
+            return c.Invoke(c.GetParameters().Select((q, i) => System.Convert.ChangeType(nums[i], q.ParameterType, CultureInfo.InvariantCulture)).ToArray());
         }
     }
 
     public class TextAsset : Object
     {
         readonly string m_Text;
-
-        public TextAsset() : this("")
-        {
-        }
 
         public TextAsset(string text)
         {

@@ -73,17 +73,7 @@ namespace UnityEngine
             }
         }
 
-        public Color[] GetPixels() { return Array.ConvertAll(m_Pixels, c => (Color)c); }
-
         public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-
-        public void SetPixels(Color[] colors)
-        {
-            for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++)
-            {
-                m_Pixels[i] = Fix(colors[i]);
-            }
-        }
 
         public void SetPixels32(Color32[] colors)
         {

@@ -59,19 +59,11 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
-        public Transform parent
-        {
-            get { return m_Parent; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => m_Parent;
 
         public Transform root
         {
@@ -166,26 +158,13 @@ namespace UnityEngine
             {
                 return;
             }
-            for (Transform t = p; t is not null; t = t.m_Parent)
-            {
-                if (ReferenceEquals(t, this))
-                {
-                    Debug.LogError("Cannot make " + name + " a child of itself or of its own descendant.");
-                    return;
-                }
-            }
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             bool was = m_GameObject.activeInHierarchy;
-            var scene = root.m_GameObject.m_Scene;
             Unlink();
             if (p is not null)
             {
                 Link(p);
-            }
-            else if (!m_GameObject.m_Prefab)
-            {
-                m_GameObject.m_Scene = scene;
             }
             if (worldPositionStays)
             {

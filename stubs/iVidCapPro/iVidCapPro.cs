@@ -5,7 +5,5 @@ public class iVidCapPro : MonoBehaviour
 {
     public enum SessionStatusCode
     {
-        OK,
-        Failed
     }
 }

@@ -36,7 +36,7 @@ static dlib::array2d<dlib::rgb_pixel> toDlib(const unsigned char* px, int rows, 
         for (int c = 0; c < cols; c++)
         {
             const unsigned char* p = px + ((size_t)r * cols + c) * cn;
-            img[r][c] = cn >= 3 ? dlib::rgb_pixel(p[0], p[1], p[2]) : dlib::rgb_pixel(p[0], p[0], p[0]);
+            img[r][c] = dlib::rgb_pixel(p[0], p[1], p[2]);
         }
     return img;
 }
