@@ -405,11 +405,29 @@ public class EditorTests
         Assert.Empty(StandIn.Exceptions);
     }
 
+    // Home's Comic way in: Loading with the SCENE_NAME and DELAY_TIME that Comic sets, then MakeUp loaded additively.
     static MakeUpPopWindow OpenMakeUp()
     {
         EditManager.Instance.SetEditType(EditType.MakeUp);
-        TestKit.LoadScene(C.MAKEUP_SCENE_NAME, () => TestKit.Make<MakeUpSceneScript>(TestKit.Canvas()).gameObject.SetActive(true));
-        StandIn.Run(0.6f);
+        LoadingSceneScript.SCENE_NAME = C.MAKEUP_SCENE_NAME;
+        LoadingSceneScript.DELAY_TIME = 3.5f;
+        UnityAction<Scene, LoadSceneMode> build = null;
+        build = (scene, mode) =>
+        {
+            if (scene.name == C.MAKEUP_SCENE_NAME)
+            {
+                SceneManager.sceneLoaded -= build;
+                TestKit.Make<MakeUpSceneScript>(TestKit.Canvas()).gameObject.SetActive(true);
+            }
+        };
+        SceneManager.sceneLoaded += build;
+        TestKit.LoadScene(C.LOADING_SCENE_NAME, () =>
+        {
+            var loading = TestKit.Make<LoadingSceneScript>(TestKit.Canvas());
+            loading.LogoAnim.sizeDelta = new Vector2(600, 600);
+            loading.gameObject.SetActive(true);
+        });
+        StandIn.Run(4.1f);
         return FindObject<MakeUpPopWindow>();
     }
 
@@ -417,6 +435,8 @@ public class EditorTests
     public void MakeUpAsksForAlbumOrPhotoAndPhotoGoesThroughLoadingToSelfie()
     {
         MakeUpPopWindow window = OpenMakeUp();
+        Assert.Null(FindObject<LoadingSceneScript>());
+        Assert.Same(FindObject<MakeUpSceneScript>().transform.parent, window.transform.parent);
         Assert.Equal("Choose from album or take a photo?", window.msgText.text);
         TestKit.Click(window.takePhotoBtn.GetComponent<Button>());
         StandIn.Run(0.6f);

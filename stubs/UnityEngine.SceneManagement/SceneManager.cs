@@ -110,6 +110,11 @@ namespace UnityEngine.SceneManagement
                 }
                 s_Pending.RemoveAt(0);
                 Activate(p);
+                // As in Unity, a coroutine waiting on the load resumes in the frame its scene is activated, before that scene's Start.
+                foreach (MonoBehaviour b in StandIn.s_Behaviours.ToArray())
+                {
+                    b.Resume(p.Op);
+                }
             }
         }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         internal readonly IEnumerator m_Routine;
         internal bool m_Done;
-        object m_Wait;
+        internal object m_Wait;
         int m_Frame;
         double m_Until;
 

@@ -150,6 +150,17 @@ namespace UnityEngine
             }
         }
 
+        internal void Resume(AsyncOperation op)
+        {
+            foreach (Coroutine c in m_Coroutines.ToArray())
+            {
+                if (c.m_Wait == op && !c.m_Done && Live)
+                {
+                    c.Step();
+                }
+            }
+        }
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var co = new Coroutine(routine);
