@@ -310,7 +310,7 @@ public class IapManager : MonoBehaviour
 
         Log.d("Passed Time: " + timePast);
 
-        if (timePast >= (long)60 * 60 * 24 )
+        if (timePast >= (long)60 * 60 * 24 * 1000 )
         {
             PlayerPrefs.DeleteKey(timeKey);
             PlayerPrefs.SetInt(key, 0);

@@ -249,7 +249,10 @@ public class StoreTests
         }
         Restart();
         Assert.False(Locked(sticker));
-        PlayerPrefs.SetString(key + "_t", (GeneralUtils.CurrentMiliseconds - 2 * 24 * 3600 * 1000L).ToString());
+        PlayerPrefs.SetString(key + "_t", (GeneralUtils.CurrentMiliseconds - 23 * 3600 * 1000L).ToString());
+        Restart();
+        Assert.False(Locked(sticker));
+        PlayerPrefs.SetString(key + "_t", (GeneralUtils.CurrentMiliseconds - 25 * 3600 * 1000L).ToString());
         Restart();
         Assert.True(Locked(sticker));
         Assert.Empty(StandIn.Exceptions);
