@@ -33,6 +33,7 @@ public class AnimationDecal : Decal
 
     private bool  isStop = true;
     private bool isPause = false;
+    private int playCount;
     public void Play()
     {
         // Starts a new coroutine only after Stop, so the animation restarts from frame 0;
@@ -88,14 +89,14 @@ public class AnimationDecal : Decal
             // vertical  向下, horizontal 向右
             if (_sfInfo.isvertical == 1)
             {
-                // Frames run along rows of numX cells; the other layout indexes by numY.
+                // Frames run along rows of numX cells; the other layout runs down columns of numY.
                 nx = i % _sfInfo.numX;
                 ny = i / _sfInfo.numX;
             }
             else
             {
-                nx = i % _sfInfo.numY;
-                ny = i / _sfInfo.numY;
+                nx = i / _sfInfo.numY;
+                ny = i % _sfInfo.numY;
             }
             
             deltaX = 1f / _sfInfo.numX;
@@ -120,8 +121,10 @@ public class AnimationDecal : Decal
 
     System.Collections.IEnumerator  RenderAnimation()
     {
+        // A later Play starts a new loop; this one then ends at its next tick.
+        int run = ++playCount;
         int i = 0;
-        while (i < _sfInfo.totalframe && !isStop)
+        while (i < _sfInfo.totalframe && !isStop && run == playCount)
         {
             if (!isPause)
             {

@@ -27,6 +27,7 @@ public class ButtonElement : Button, IDragHandler
     public static float RATIO = 1.25f;
     protected override void Awake()
     {
+        base.Awake();
         // Names must be the numbers "1" to "5"; any other name throws in int.Parse or goes out of
         // range.
         if (Buttons == null || Buttons.Length != 5)
@@ -73,16 +74,20 @@ public class ButtonElement : Button, IDragHandler
     private TouchInfo currentTouch;
     public override void OnPointerDown(PointerEventData eventData)
     {
-        if (currentTouch == null)
+        if (currentTouch == null && Input.touchCount > 0)
         {
             // Keeps the first touch and ignores later fingers until the touch is released.
             currentTouch = new TouchInfo() { Touch = Input.GetTouch(0) };
         }
+        isPointerDown = true;
+        longPressTriggered = false;
+        timePressStarted = Time.time;
 
     }
 
     public override void OnPointerUp(PointerEventData eventData)
     {
+        isPointerDown = false;
         // The touch is cleared only when one finger is left, so lifting one of several fingers
         // keeps it.
         if (Input.touchCount == 1)

@@ -565,7 +565,9 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         {
             offset.y = 0;
 
-            newPos = prePos + offset;
+            // Keeps the x that a side pin above may have set.
+            newPos = isLocal ? this.transform.localPosition : this.transform.position;
+            newPos.y = prePos.y;
             if (isLocal)
             {
                 this.transform.localPosition = newPos;
@@ -585,7 +587,8 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         if (top)
         {
             offset.y = 0;
-            newPos = prePos + offset;
+            newPos = isLocal ? this.transform.localPosition : this.transform.position;
+            newPos.y = prePos.y;
             if (isLocal)
             {
                 this.transform.localPosition = newPos;

@@ -15,6 +15,7 @@ public class CurrentSelection : MonoBehaviour
         // Each call instantiates a new frame and makes it Instance, replacing the previous one.
         GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("ControlFrame"));
         obj.name = "CurrentSelection";
+        obj.transform.SetParent(parent.transform, false);
         CurrentSelection cs =  obj.GetComponent<CurrentSelection>();
         Instance = cs;
         return obj;

@@ -180,7 +180,14 @@ public class Decal : MaskableGraphic,IPointerDownHandler, IPointerUpHandler
 
     protected override void OnDestroy()
     {
+        // The material and its shader are this decal's own copies (see Initialize).
+        if (isInitialized)
+        {
+            Destroy(material.shader);
+            Destroy(material);
+        }
         material = null;
+        base.OnDestroy();
     }
 
     public virtual void Rotate(Vector3 axis, float angle, Space space)

@@ -82,7 +82,7 @@ public class ImagePickerUtils:Singleton<ImagePickerUtils>
                 Singleton<GameMgr>.Instance.SetSceneData(C.MAKEUP_EDIT_SCENE_NAME,new SceneData(){ContentType = ContentType.Texture, SceneTitle = "Edit",BackSceneName = C.HOME_SCENE_NAME, SceneContent = mTextureName});
             }
             // load edit scene  
-            Singleton<GameMgr>.Instance.LoadScene(C.PHOTO_EDIT_SCENE);
+            Singleton<GameMgr>.Instance.LoadScene(Singleton<EditManager>.Instance.current_EditType==EditType.PhotoEdit ? C.PHOTO_EDIT_SCENE : C.MAKEUP_EDIT_SCENE_NAME);
         }
         catch (Exception e)
         {
@@ -183,16 +183,18 @@ public class ImagePickerUtils:Singleton<ImagePickerUtils>
                 t.Apply();
                 return t;
             case ImageOrientation.UpMirrored:
-                t = new Texture2D(texture.height, texture.width); 
+                // mirror texture horizontally
+                t = new Texture2D(texture.width, texture.height); 
                 for (int i=0; i<t.width; i++)  {  
                     for (int j=0; j<t.height; j++) {
-                        t.SetPixel(i, j, texture.GetPixel(i, (t.height-1)-j));  
+                        t.SetPixel(i, j, texture.GetPixel((t.width-1)-i, j));  
                     }  
                 }  
                 t.Apply();
                 return t;
             case ImageOrientation.DownMirrored:
-                t = new Texture2D(texture.height, texture.width); 
+                // mirror texture vertically
+                t = new Texture2D(texture.width, texture.height); 
                 for (int i=0; i<t.width; i++)  
                 {  
                     for (int j=0; j<t.height; j++) {

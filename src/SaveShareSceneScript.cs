@@ -134,20 +134,9 @@ public class SaveShareSceneScript : SceneBaseScript
             PluginManager.Instance.OnPermissionAction = (bool value , string type) => {
                 if(value)
                 {
-                    string subject = "Check out my summer party look !";
+                    lSubject = "Check out my summer party look !";
                     contentPath = m_SceneData.SceneContent;
                     lMsg = "Hey, my friend. I just took a selfie with the new & hot app, Pet Animal - Selfie Lense Camera from @Sample Studio. I love it! What do you think?";
-                    // These handlers are added on every granted share, so repeat shares stack
-                    // extra log and alert calls. They are in addition to the handlers subscribed
-                    // in Start.
-                    PluginManager.Instance.OnShareDidFailed += () => {
-                        Log.d("share failed");
-                    };
-                    PluginManager.Instance.OnShareDidSuccessed += () => {
-                        Log.d("share succeed");
-                        AlertWindow alert = Singleton<PopWindowMgr>.Instance.Open<AlertWindow>(C.ALERT_WINDOW_NAME, WindowAnimationType.ScaleFromCenter);
-                        alert.SetText("Shared succeed!");
-                    };
                     SetSharePanelVisible(true);
                 }
                 PluginManager.Instance.OnPermissionAction = null;
@@ -160,7 +149,7 @@ public class SaveShareSceneScript : SceneBaseScript
         MsgButton.AddOnClickAction(OnMsgBtn);
         MailButton.AddOnClickAction(OnEmailBtn);
 
-        // These handlers are never removed in OnDestroy.
+        // These handlers are removed in OnDestroy.
         PluginManager.Instance.OnImageSaveFailed += OnImageSaveFailed;
         PluginManager.Instance.OnImageSaveSuccessed += OnImageSaveSucceed;
         PluginManager.Instance.OnShareDidSuccessed += OnShareSuccessed;
@@ -179,7 +168,6 @@ public class SaveShareSceneScript : SceneBaseScript
             {
                 Texture2D photoViewTexture = PhotoView.texture as Texture2D;
                 byte[] bytes = photoViewTexture.EncodeToJPG();
-                // lSubject is never assigned, so it stays empty.
                 Plugin_Ext.PluginManager.Instance.sharePlugin.ShareToEmail(lSubject,lMsg,bytes);
             }
             else if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -253,10 +241,15 @@ public class SaveShareSceneScript : SceneBaseScript
     }
 
     /// <summary>
-    /// Clears the content path and the permission callback only when a texture was shown.
+    /// Unsubscribes from the plugin events. Clears the content path and the permission callback
+    /// only when a texture was shown.
     /// </summary>
     void OnDestroy()
     {
+        PluginManager.Instance.OnImageSaveFailed -= OnImageSaveFailed;
+        PluginManager.Instance.OnImageSaveSuccessed -= OnImageSaveSucceed;
+        PluginManager.Instance.OnShareDidSuccessed -= OnShareSuccessed;
+        PluginManager.Instance.OnShareDidFailed -= OnShareFailed;
         if (PhotoView && PhotoView.mainTexture)
         {
             Destroy(PhotoView.mainTexture);

@@ -275,14 +275,27 @@ public class EditorTests
         Tap(Elsewhere);
         Assert.Null(Panel.editDecal);
         var seen = new List<Rect>();
-        for (int i = 0; i < 36; i++)
+        void Watch()
         {
-            seen.Add((Rect)uv.GetValue(anim));
-            StandIn.Frame();
+            seen.Clear();
+            for (int i = 0; i < 36; i++)
+            {
+                seen.Add((Rect)uv.GetValue(anim));
+                StandIn.Frame();
+            }
         }
+        Watch();
         var frames = Enumerable.Range(0, 8).Select(i => new Rect(i % 4 * 0.25f, i / 4 * 0.5f, 0.25f, 0.5f));
         Assert.Equal(frames, seen.Distinct());
         Assert.Contains(seen[0], seen.Skip(seen.IndexOf(frames.Last())));
+
+        // The same sheet laid out horizontally runs down its columns of two cells.
+        Tap(Centre);
+        anim.decalInfo.sequence.isvertical = 0;
+        anim.Initialize();
+        Tap(Elsewhere);
+        Watch();
+        Assert.Equal(Enumerable.Range(0, 8).Select(i => new Rect(i / 2 * 0.25f, i % 2 * 0.5f, 0.25f, 0.5f)), seen.Distinct());
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -340,14 +353,27 @@ public class EditorTests
 
         Tap(Centre);
         Assert.Same(decal, Panel.editDecal);
+        // Held, a button fires onPress every frame and onLongPress once after a second; lifted, neither.
+        ButtonElement hold = ButtonElement.Buttons[2];
+        int pressed = 0, longPressed = 0;
+        hold.onPress.AddListener(() => pressed++);
+        hold.onLongPress.AddListener(() => longPressed++);
+        hold.OnPointerDown(new PointerEventData(EventSystem.current));
+        StandIn.Run(1.1f);
+        hold.OnPointerUp(new PointerEventData(EventSystem.current));
+        StandIn.Run(0.5f);
+        Assert.Equal((33, 1), (pressed, longPressed));
         TestKit.Click(ButtonElement.Buttons[1]);
         Assert.Equal(-1, (decal.transform.rotation * Vector3.right).x, 3);
         Assert.Equal(1, (decal.transform.rotation * Vector3.up).y, 3);
         TestKit.Click(ButtonElement.Buttons[3]);
         Assert.Equal(-1, (decal.transform.rotation * Vector3.up).y, 3);
 
+        Material material = decal.material;
+        Shader shader = material.shader;
         TestKit.Click(ButtonElement.Buttons[0]);
         Assert.True(decal == null);
+        Assert.True(material == null && shader == null);
         Assert.Equal(0, edit.EditAreaPanel.childCount);
         Assert.False(Panel.gameObject.activeSelf);
         Assert.Empty(StandIn.Exceptions);
@@ -464,7 +490,7 @@ public class EditorTests
         Environment.SetEnvironmentVariable("GALLERY_IMAGE", TestKit.FacePhoto);
         TestKit.Click(OpenMakeUp().albumBtn.GetComponent<Button>());
         StandIn.Run(0.6f);
-        Assert.Equal(C.PHOTO_EDIT_SCENE, SceneManager.GetActiveScene().name);
+        Assert.Equal(C.MAKEUP_EDIT_SCENE_NAME, SceneManager.GetActiveScene().name);
         SceneData data = GameMgr.Instance.GetSceneData(C.MAKEUP_EDIT_SCENE_NAME);
         Assert.Equal(("Edit", C.HOME_SCENE_NAME), (data.SceneTitle, data.BackSceneName));
         var picked = new Texture2D(2, 2);
@@ -517,7 +543,7 @@ public class EditorTests
         source.Apply();
         Assert.Same(source, ImagePickerUtils.RotateTexture(source, ImageOrientation.Up));
         Assert.Null(ImagePickerUtils.RotateTexture(source, (ImageOrientation)99));
-        // Where each pixel of the result comes from: a half turn, a quarter turn clockwise and anticlockwise, two flips.
+        // Where each pixel of the result comes from: a half turn, a quarter turn clockwise and anticlockwise, two flips, two mirrors.
         var cases = new (ImageOrientation orientation, int width, int height, Func<int, int, (int, int)> from)[]
         {
             (ImageOrientation.Up2, 4, 3, (x, y) => (3 - x, 2 - y)),
@@ -525,6 +551,8 @@ public class EditorTests
             (ImageOrientation.Left2, 3, 4, (x, y) => (y, 2 - x)),
             (ImageOrientation.Right, 4, 3, (x, y) => (x, 2 - y)),
             (ImageOrientation.Right2, 4, 3, (x, y) => (3 - x, y)),
+            (ImageOrientation.UpMirrored, 4, 3, (x, y) => (3 - x, y)),
+            (ImageOrientation.DownMirrored, 4, 3, (x, y) => (x, 2 - y)),
         };
         foreach (var c in cases)
         {

@@ -218,8 +218,7 @@ public class VideoShareTests
         Assert.Equal("Email", mail.Kind);
         Assert.StartsWith("Hey, my friend.", mail.Message);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, mail.Bytes[..2]);
-        // Start's handler shows "Share Success!"; the one the Share button added runs next and rewrites it.
-        Assert.Equal("Shared succeed!", AlertText);
+        Assert.Equal("Share Success!", AlertText);
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -257,6 +256,9 @@ public class VideoShareTests
         Click(s.OkBtn, 0.6f);
         Assert.Equal(C.LOADING_SCENE_NAME, SceneManager.GetActiveScene().name);
         Assert.Equal(C.HOME_SCENE_NAME, LoadingSceneScript.SCENE_NAME);
+        // A save answer that comes after the scene is left opens nothing.
+        PluginManager.Instance.OnImageSaveSuccessed?.Invoke();
+        Assert.Null(AlertText);
     }
 
     [Fact]
