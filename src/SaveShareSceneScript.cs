@@ -24,6 +24,8 @@ public class SaveShareSceneScript : SceneBaseScript
     private string lMsg = string.Empty;
     private string lSubject = string.Empty;
     private string contentPath = string.Empty;
+    private System.Action m_OnShareFailed;
+    private System.Action m_OnShareSuccessed;
     public AdvancedButton MsgButton;
     public AdvancedButton MailButton;
     public PanelScalar PanelScalarScript;
@@ -137,6 +139,18 @@ public class SaveShareSceneScript : SceneBaseScript
                     lSubject = "Check out my summer party look !";
                     contentPath = m_SceneData.SceneContent;
                     lMsg = "Hey, my friend. I just took a selfie with the new & hot app, Pet Animal - Selfie Lense Camera from @Sample Studio. I love it! What do you think?";
+                    // These handlers replace the ones an earlier share added and are removed in
+                    // OnDestroy. They are in addition to the handlers subscribed in Start.
+                    PluginManager.Instance.OnShareDidFailed -= m_OnShareFailed;
+                    PluginManager.Instance.OnShareDidSuccessed -= m_OnShareSuccessed;
+                    PluginManager.Instance.OnShareDidFailed += m_OnShareFailed = () => {
+                        Log.d("share failed");
+                    };
+                    PluginManager.Instance.OnShareDidSuccessed += m_OnShareSuccessed = () => {
+                        Log.d("share succeed");
+                        AlertWindow alert = Singleton<PopWindowMgr>.Instance.Open<AlertWindow>(C.ALERT_WINDOW_NAME, WindowAnimationType.ScaleFromCenter);
+                        alert.SetText("Shared succeed!");
+                    };
                     SetSharePanelVisible(true);
                 }
                 PluginManager.Instance.OnPermissionAction = null;
@@ -250,6 +264,8 @@ public class SaveShareSceneScript : SceneBaseScript
         PluginManager.Instance.OnImageSaveSuccessed -= OnImageSaveSucceed;
         PluginManager.Instance.OnShareDidSuccessed -= OnShareSuccessed;
         PluginManager.Instance.OnShareDidFailed -= OnShareFailed;
+        PluginManager.Instance.OnShareDidFailed -= m_OnShareFailed;
+        PluginManager.Instance.OnShareDidSuccessed -= m_OnShareSuccessed;
         if (PhotoView && PhotoView.mainTexture)
         {
             Destroy(PhotoView.mainTexture);

@@ -218,7 +218,11 @@ public class VideoShareTests
         Assert.Equal("Email", mail.Kind);
         Assert.StartsWith("Hey, my friend.", mail.Message);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, mail.Bytes[..2]);
-        Assert.Equal("Share Success!", AlertText);
+        // Start's handler shows "Share Success!"; the one the Share button added runs next and rewrites it.
+        Assert.Equal("Shared succeed!", AlertText);
+        // A second share replaces the Share button's handlers instead of adding more.
+        Click(s.ShareBtn);
+        Assert.Equal(2, PluginManager.Instance.OnShareDidSuccessed.GetInvocationList().Length);
         Assert.Empty(StandIn.Exceptions);
     }
 
