@@ -79,8 +79,8 @@ public class BottomPanelManager :  UGUIBehaviour {
 		}else{
 			if(bottomPanelCheck != null){
 				bottomPanelCheck.gameObject.SetActive (true);
-				// Adds a click listener every time the panel hides, so listeners stack across
-				// hides.
+				// AddOnClickAction clears the earlier listener, so one stays however often the
+				// panel hides.
 				bottomPanelCheck.AddOnClickAction (delegate() {
 					this.BottomPanelStateChange (true);
 					this.isHide = false;

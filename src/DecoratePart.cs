@@ -258,10 +258,16 @@ public class DecoratePart
                     if (spineAnimationName != null && spineAnimationName.Length == 2)
                     {
                         tmh.SpineScript.state.SetAnimation(0, spineAnimationName[0], playOnce);
-                        // This handler is added on every fill without removing earlier ones.
+                        // This handler is added on every fill without removing earlier ones. It
+                        // starts the follow-up only once, when the intro completes.
+                        bool introDone = false;
                         tmh.SpineScript.state.Complete += delegate
                         {
-                            tmh.SpineScript.state.SetAnimation(0, spineAnimationName[1], !playOnce);
+                            if (!introDone)
+                            {
+                                introDone = true;
+                                tmh.SpineScript.state.SetAnimation(0, spineAnimationName[1], !playOnce);
+                            }
                         };
                     }
                     else
@@ -378,7 +384,7 @@ public class DecoratePart
             0,1,11, 11,1,10, 10,1,2, 10,2,9, 2,3,9, 9,3,8, 8,3,4, 8,4,7, 7,4,5, 7,5,6,
             12,13,23, 23,13,22, 22,13,14, 22,14,21, 14,15,21, 21,15,20, 20,15,16, 20,16,19, 19,16,17, 19,17,18,
             24,25,35, 35,25,34, 34,25,26, 34,26,33, 26,27,33, 33,27,32, 32,27,28, 32,28,31, 31,28,29, 31,29,30,
-            36,37,47, 47,37,36, 46,37,40, 46,38,45, 38,39,45, 45,39,44, 44,39,40, 44,40,43, 43,40,41, 43,41,42
+            36,37,47, 47,37,46, 46,37,38, 46,38,45, 38,39,45, 45,39,44, 44,39,40, 44,40,43, 43,40,41, 43,41,42
         };
 
         // Each pixel UV is scaled, divided by 512 and flipped so v grows upward. For example (6,

@@ -157,6 +157,7 @@ public class FaceTool
                 r.y += (int)(r.height * 0.1f);
             }
         }
+        gray.Dispose();
 
         if (rectangleTracker == null)
         {

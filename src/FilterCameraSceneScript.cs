@@ -252,9 +252,8 @@ public class FilterCameraSceneScript : SceneBaseScript
     {
         if (adType == AdType.Video)
         {
-            // Pauses the camera for the video ad only if it is not playing; OnCloseVideo resumes
-            // it.
-            if (!webCamTextureToMatHelper.IsPlaying())
+            // Pauses the playing camera for the video ad; OnCloseVideo resumes it.
+            if (webCamTextureToMatHelper.IsPlaying())
                 webCamTextureToMatHelper.Pause();
 
             if (!webCamTextureToMatHelper.IsInited())

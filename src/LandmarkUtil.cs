@@ -38,7 +38,7 @@ public class LandmarkUtil
         {
             int index = m_CachedPoint.Count - 1 - i;
             List<Vector2> v = m_CachedPoint[index];
-            float w = WEIGHT_NUMS[WEIGHT_NUMS.Length - 1 - i];
+            float w = WEIGHT_NUMS[i];
             weight += w;
             for (int j = 0; j < v.Count; j++)
             {

@@ -676,7 +676,7 @@ public class TextureMappingHelper : MonoBehaviour
             int m_Y = 0;
 
             // numX and numY must both be positive, or the modulo and division throw. The
-            // isvertical flag switches which count walks the columns.
+            // isvertical flag walks down each column before moving to the next one.
             if ( si.isvertical != 1 )
             {
                 // For numX = 4, numY = 2 and frame 13: X = 13 % 4 = 1 and Y = (13 % 8) / 4 = 1.
@@ -686,8 +686,8 @@ public class TextureMappingHelper : MonoBehaviour
             }
             else
             {
-                m_X = ( Time.frameCount % si.numY );
-                m_Y = ( Time.frameCount % ( si.numX * si.numY ) ) / si.numY;
+                m_Y = ( Time.frameCount % si.numY );
+                m_X = ( Time.frameCount % ( si.numX * si.numY ) ) / si.numY;
             }
 
             var m_OffsetX = 1.0f / si.numX;
@@ -702,6 +702,10 @@ public class TextureMappingHelper : MonoBehaviour
                 float interval = 
                     ( float ) si.duration / ( si.numX * si.numY );
                 yield return new WaitForSeconds ( interval );
+            }
+            else
+            {
+                yield return null;
             }
         }
     }

@@ -92,6 +92,10 @@ public class VideoSceneScript : FilterCameraSceneScript
             });
         });
         Singleton<CoroutineManager>.Instance.DoActionWithDelay(()=> {
+            if (m_IsStopped)
+            {
+                return;
+            }
             video_full_path = C.GetVideoFilePath();
             capture.StartCapturing(C.VIDEO_WIDTH / 2, C.VIDEO_HEIGHT / 2, C.VIDEO_FRAME_RATE, C.VIDEO_BITRATE, video_full_path);
         }, audioClip.length);
@@ -106,7 +110,12 @@ public class VideoSceneScript : FilterCameraSceneScript
         }
         if (RecordProgress.fillAmount >= 1)
         {
+            m_IsStopped = true;
             OnStopRecord();
+            recordVideoBtn.AddOnClickAction(() =>
+            {
+                OnClickRecordBtn();
+            });
         }
     }
 

@@ -39,6 +39,7 @@ public class example : MonoBehaviour
             OpenCVForUnity.Utils.texture2DToMat(inputImage, _rgbaMat);
 
             var landmarks = FaceTool.DetectFaceLandmark(_rgbaMat);
+            _rgbaMat.Dispose();
             if (landmarks != null && landmarks.Count > 0)
             {
                 foreach (var point in landmarks.First())

@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Pelbezo.Utility;
+using Plugin_Ext;
 using PrincessMirror;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -137,6 +139,37 @@ public class CameraTests
         Assert.Equal(-1080, pages[0].transform.parent.GetComponent<RectTransform>().anchoredPosition.x);
     }
 
+    // Filter 2's premade mask from the data, then a vertical 2x4 sequence without a duration and a spine part with
+    // an intro and a follow-up played once.
+    [Fact]
+    public void FilterPartsBuildTheirMeshStepTheirFramesAndPlayTheirAnimations()
+    {
+        Open<SelfieSceneScript>("Selfie");
+        StandIn.Run(0.6f);
+        FilterInfo info = Singleton<FilterManager>.Instance.FilterInfosCloseMouth[1];
+        info.DecoratePart = new[]
+        {
+            info.DecoratePart[0],
+            new DecoratePart("filter1") { renderType = 1, texs = new[] { "Sparkle" }, mats = new[] { "Sparkle" }, fixedAnchor = -1,
+                sequenceInfo = new[] { new SequenceFrameInfo { numX = 2, numY = 4, isvertical = 1 } } },
+            new DecoratePart("filter1") { renderType = 3, texs = new[] { "Ballon" }, mats = new[] { "Ballon" }, spineName = "Ballon",
+                spineData = "Ballon_SkeletonData", spineAnimationName = new[] { "intro", "idle" }, playOnce = true },
+        };
+        Spine.AnimationState.Played.Clear();
+        Assert.True(Task.Run(() => { TestKit.Click(pages[0].Items[1].GetComponent<Button>()); StandIn.Run(0.2f); }).Wait(10000), "frames hang");
+        int[] tris = overlay.TrackedMeshes[0].TextureMapHelper.mesh.triangles;
+        Assert.Equal(40, tris.Chunk(3).Select(t => string.Join(",", t.Order())).Distinct().Count());
+        var cells = new HashSet<Vector2>();
+        for (int i = 0; i < 8; i++)
+        {
+            StandIn.Frame();
+            cells.Add(overlay.TrackedMeshes[1].TextureMapHelper.mats[0].GetTextureOffset("_MainTex"));
+        }
+        Assert.Equal(8, cells.Count(c => c.x < 1 && c.y < 1));
+        Assert.Equal(new[] { "intro", "idle" }, Spine.AnimationState.Played);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
     [Fact]
     public void OpeningTheMouthSwitchesToTheOpenMouthEntry()
     {
@@ -189,6 +222,17 @@ public class CameraTests
         Assert.Equal(1, inits);
         Assert.True(helper.IsPlaying());
         Assert.Empty(StandIn.Exceptions);
+    }
+
+    [Fact]
+    public void AVideoAdPausesTheCameraUntilItCloses()
+    {
+        Open<SelfieSceneScript>("Selfie");
+        WebCamTextureToMatHelper helper = webcam.webCamTextureToMatHelper;
+        PluginManager.Instance.OnAdsShowHandler(AdType.Video);
+        Assert.False(helper.IsPlaying());
+        PluginManager.Instance.OnAdsRemoveHandler(AdType.Video);
+        Assert.True(helper.IsPlaying());
     }
 
     [Theory]

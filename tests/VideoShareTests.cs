@@ -103,6 +103,11 @@ public class VideoShareTests
     public void TheStopButtonCancelsTheRecording()
     {
         VideoSceneScript v = OpenVideo();
+        // Cancelled before the start sound ends: the capture never starts.
+        Click(v.recordVideoBtn, 0.6f);
+        TestKit.Click(v.stopVideoBtn);
+        StandIn.Run(1);
+        Assert.Null(v.capture.CapturePath);
         Click(v.recordVideoBtn, 2);
         TestKit.Click(v.stopVideoBtn);
         Assert.Equal("cancel", Sfx);

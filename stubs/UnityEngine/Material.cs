@@ -1,4 +1,4 @@
-// Stand-in of Unity's Material (plain: keeps its shader and textures, nothing is drawn).
+// Stand-in of Unity's Material (plain: keeps its shader, textures and texture offsets, nothing is drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,6 +6,7 @@ namespace UnityEngine
     public class Material : Object
     {
         Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+        Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
         internal Material() { }
 
@@ -16,6 +17,7 @@ namespace UnityEngine
             name = source.name;
             shader = source.shader;
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+            m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
         }
 
         public Shader shader { get; set; }
@@ -30,7 +32,8 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
         public void SetColor(string name, Color value) { }
         public void SetFloat(string name, float value) { }
-        public void SetTextureOffset(string name, Vector2 value) { }
+        public Vector2 GetTextureOffset(string name) { return m_Offsets.TryGetValue(name, out var o) ? o : Vector2.zero; }
+        public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
         public void SetTextureScale(string name, Vector2 value) { }
     }
 }

@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         Vector3[] m_Vertices = new Vector3[0];
         Vector2[] m_Uv = new Vector2[0];
+        int[] m_Triangles = new int[0];
 
         public Mesh() { }
 
@@ -31,7 +32,12 @@ namespace UnityEngine
             }
         }
 
-        public void SetTriangles(int[] triangles, int submesh) { }
+        public int[] triangles
+        {
+            get { return (int[])m_Triangles.Clone(); }
+        }
+
+        public void SetTriangles(int[] triangles, int submesh) { m_Triangles = (int[])triangles.Clone(); }
 
         public Bounds bounds
         {
