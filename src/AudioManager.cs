@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
@@ -14,6 +15,8 @@ public partial class AudioManager : Singleton<AudioManager>
     private AudioSource m_BgAudioSource;
     private AudioSource m_SFXAudioSource;
     private AudioSource m_VoiceOverAudioSource;
+    // Clips made at runtime from streaming-assets files, destroyed when their source plays another.
+    private HashSet<AudioClip> m_StreamingClips = new HashSet<AudioClip> ();
     /// <summary>
     /// Any of these getters creates all three sources together on first use.
     /// </summary>
@@ -61,6 +64,7 @@ public partial class AudioManager : Singleton<AudioManager>
             Log.e ("can't find audio clip named:" + clipName);
             return;
         }
+        m_StreamingClips.Add (clip);
         PlaySound (clip, st, isLoop);
     }
 
@@ -104,6 +108,9 @@ public partial class AudioManager : Singleton<AudioManager>
             if (source.clip)
                 Resources.UnloadAsset (source.clip);
         }
+        // A runtime clip is no asset, so unloading leaves it: it is destroyed instead.
+        if (source.clip != clip && m_StreamingClips.Remove (source.clip))
+            GameObject.Destroy (source.clip);
         source.loop = isLoop;
         source.clip = clip;
         // Stop before Play restarts the clip from the beginning even when it is already playing.
@@ -248,8 +255,8 @@ public partial class AudioManager
             // big-endian and the caller's array is changed.
             if (BitConverter.IsLittleEndian)
                 Array.Reverse (array, i * 4, 4);
-            // Divides each value by 2^31.
-            floatArr [i] = BitConverter.ToSingle (array, i * 4) / 0x80000000;
+            // Each signed 32-bit value is divided by 2^31, giving samples from -1 to 1.
+            floatArr [i] = BitConverter.ToInt32 (array, i * 4) / (float)0x80000000;
         }
         return floatArr;
     }

@@ -304,7 +304,7 @@ public class C {
 	}
 
 	public static string GetStoryTexPath(string storyName, string imgName) {
-		var path = PathCombine(STORY_TEXTURE_ROOT, imgName);
+		var path = PathCombine(PathCombine(STORY_TEXTURE_ROOT, storyName), imgName);
 		return path;
 	}
 

@@ -9,6 +9,7 @@ public class PopWindow : PopupBaseScript
     public RectTransform m_WindowContent;
     WindowAnimationType m_HowYouCome;
     Action m_WhatDoenBeforeClose;
+    bool m_IsClosing;
     public PopWindow() { }
 
     public virtual void Start()
@@ -25,7 +26,7 @@ public class PopWindow : PopupBaseScript
     /// <summary>
     /// Only ScaleFromCenter tears the window down. The background fades and the content shrinks
     /// over 0.5 s, and OnClosed fires at the start. onPreClose runs before Destroy and the other
-    /// callbacks after it. With None nothing happens.
+    /// callbacks after it. With None, or once the window is closing, nothing happens.
     /// </summary>
     public void Close(WindowAnimationType animType, Action onPreClose = null, Action onPostClose = null)
     {
@@ -34,6 +35,8 @@ public class PopWindow : PopupBaseScript
             case WindowAnimationType.None:
                 break;
             case WindowAnimationType.ScaleFromCenter:
+                if (m_IsClosing) { break; }
+                m_IsClosing = true;
                 m_FullScreenBg.DOFade(0, 0.5f);
                 OnClosed();
                 m_WindowContent.DOScale(Vector2.zero, 0.5f).OnComplete(() =>
@@ -64,7 +67,7 @@ public class PopWindow : PopupBaseScript
             case WindowAnimationType.ScaleFromCenter:
                 m_WindowContent.localScale = Vector3.zero;
                 OnOpened();
-                m_WindowContent.DOScale(Vector2.one, 0.5f).OnComplete(() =>
+                m_WindowContent.DOScale(Vector3.one, 0.5f).OnComplete(() =>
                 {
                     if (onPostOpen != null) { onPostOpen(); }
                 }); 

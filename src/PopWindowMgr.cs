@@ -34,6 +34,7 @@ public class PopWindowMgr : Singleton<PopWindowMgr>
         if (prefab == null)
         {
             Log.d(string.Format("ERROR: the window named:{0} can not load prefab", winName));
+            return null;
         }
         var winObj = UnityEngine.Object.Instantiate(prefab);
         winObj.name = winName;
@@ -42,6 +43,8 @@ public class PopWindowMgr : Singleton<PopWindowMgr>
         if (win == null)
         {
             Log.d(string.Format("ERROR: the window typed:{0} can not get script", typeof(T).Name));
+            UnityEngine.Object.Destroy(winObj);
+            return null;
         }
 
         win.rectTransform.SetParent(m_Parent);
@@ -62,7 +65,7 @@ public class PopWindowMgr : Singleton<PopWindowMgr>
     /// </summary>
     public void Close(string winName, WindowAnimationType animType = WindowAnimationType.None)
     {
-        var win = m_OpenedWindow.Find(t => t.name == winName);
+        var win = m_OpenedWindow.Find(t => t != null && t.name == winName);
         if (win == null) { return; }
         if (animType == WindowAnimationType.None)
         {
@@ -73,10 +76,11 @@ public class PopWindowMgr : Singleton<PopWindowMgr>
     }
 
     /// <summary>
-    /// Windows stay listed until destroyed and are pruned on the next Open.
+    /// Windows stay listed until destroyed and are pruned here and on the next Open.
     /// </summary>
     public void CloseAll()
     {
+        m_OpenedWindow.RemoveAll(t => t == null);
         for (int i = 0; i < m_OpenedWindow.Count; i++)
         {
             var win = m_OpenedWindow[i];

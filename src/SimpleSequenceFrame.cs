@@ -44,6 +44,8 @@ public class SimpleSequenceFrame : MonoBehaviour
                 i = 0;
             }
         }
+        // Ended, so the next Play starts again from frame 0.
+        isStop = true;
     }
 
     public void Initialize(DecalInfo decalInfo, Texture2D texture2D)
@@ -76,8 +78,8 @@ public class SimpleSequenceFrame : MonoBehaviour
         {
             int oriX;
             int oriY;
-            // The cell index is split by numX when isvertical is 1 and by numY otherwise, while
-            // cell size always comes from numX and numY.
+            // Frames run along rows of numX cells when isvertical is 1 and down columns of numY
+            // cells otherwise, while cell size always comes from numX and numY.
             if (_sfInfo.isvertical == 1)
             {
                 oriX = i % _sfInfo.numX;
@@ -85,8 +87,8 @@ public class SimpleSequenceFrame : MonoBehaviour
             }
             else
             {
-                oriX = i % _sfInfo.numY;
-                oriY = i / _sfInfo.numY;
+                oriX = i / _sfInfo.numY;
+                oriY = i % _sfInfo.numY;
             }
             // Example: numX 4 and numY 2 give cells 0.25 wide and 0.5 high; frame 5 split by 4 is
             // cell (1,1) at UV (0.25,0.5).

@@ -131,8 +131,11 @@ public class HomeTests
         Assert.Equal(Vector2.one, (Vector2)store.m_WindowContent.localScale);
         Assert.False(home.MoreGameBtn.gameObject.activeSelf);
 
+        // A second tap while it shrinks does not close it again: the close sound plays once.
+        Click(store.closeBtn, 0.6f);
         Click(store.closeBtn, 1.1f);
         Assert.True(store == null);
+        Assert.False(AudioManager.Instance.SFXAudioSource.isPlaying);
         Assert.True(home.MoreGameBtn.gameObject.activeSelf);
         Assert.Empty(StandIn.Exceptions);
     }
@@ -238,6 +241,8 @@ public class HomeTests
         Assert.True(win != null && win.m_FullScreenBg.color.a < 1);
         StandIn.Run(0.1f);
         Assert.True(win == null && closed);
+        // Closing it by name once it is gone does nothing.
+        PopWindowMgr.Instance.Close(name);
         Assert.Empty(StandIn.Exceptions);
     }
 

@@ -80,10 +80,14 @@ public class UtilitiesTests
         Directory.CreateDirectory(Application.streamingAssetsPath);
         string file = Path.Combine(Application.streamingAssetsPath, "utilities-test.raw");
         byte[] bytes = new byte[176400];
-        BitConverter.GetBytes(1073741824f).Reverse().ToArray().CopyTo(bytes, 0);
+        BitConverter.GetBytes(1073741824).Reverse().ToArray().CopyTo(bytes, 0);
+        BitConverter.GetBytes(int.MinValue).Reverse().ToArray().CopyTo(bytes, 4);
         File.WriteAllBytes(file, bytes);
+        AudioClip replaced;
         try
         {
+            AudioManager.Instance.PlayStreamingAssetsSound("utilities-test.raw", AudioManager.SoundType.VoiceOver);
+            replaced = AudioManager.Instance.VoiceOverAudioSource.clip;
             AudioManager.Instance.PlayStreamingAssetsSound("utilities-test.raw", AudioManager.SoundType.VoiceOver);
         }
         finally
@@ -94,9 +98,11 @@ public class UtilitiesTests
         Assert.True(voice.isPlaying);
         Assert.Equal("utilities-test.raw", voice.clip.name);
         Assert.Equal(1f, voice.clip.length);
-        float[] first = new float[1];
+        float[] first = new float[2];
         voice.clip.GetData(first, 0);
-        Assert.Equal(0.5f, first[0]);
+        Assert.Equal(new[] { 0.5f, -1f }, first);
+        StandIn.Frame();
+        Assert.True(replaced == null && voice.clip != null);
 
         TextWriter console = Console.Error;
         var log = new StringWriter();
@@ -221,11 +227,13 @@ public class UtilitiesTests
         Assert.Equal(3, cell());
 
         SimpleSequenceFrame once = Sheet(out Mesh onceMesh);
-        once.sequenceInfo = "{\"numX\":2,\"numY\":1,\"totalframe\":2,\"isvertical\":1,\"duration\":0.2,\"isloop\":0}";
+        once.sequenceInfo = "{\"numX\":2,\"numY\":1,\"totalframe\":2,\"isvertical\":0,\"duration\":0.2,\"isloop\":0}";
         once.Initialize(new DecalInfo(), texture);
         once.Play();
         StandIn.Run(1f);
         Assert.Equal(new Vector2(0.5f, 0f), onceMesh.uv[0]);
+        once.Play();
+        Assert.Equal(Vector2.zero, onceMesh.uv[0]);
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -341,7 +349,7 @@ public class UtilitiesTests
         Assert.Equal("Audios/VoiceOver/VO_logo", C.GetVoiceOverAudioPath("VO_logo.mp3"));
         Assert.Equal("Audios/FilterBGM/1 Summer Party", C.GetBGM(0));
         Assert.Equal("Textures/decorates/filter2/NosePart", C.GetDecorateTexPath("filter2", C.NOSE_PART));
-        Assert.Equal("Stories/page1", C.GetStoryTexPath("story", "page1"));
+        Assert.Equal("Stories/story/page1", C.GetStoryTexPath("story", "page1"));
         Assert.Equal("Stickers/", C.GetStickerPath(null));
         Assert.Equal(Application.streamingAssetsPath + "/Audio/FilterBGM/wave.mp3", C.GetAudioStreamingPath("wave"));
 

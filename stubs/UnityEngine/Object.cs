@@ -1,4 +1,4 @@
-// Stand-in of Unity's Object: name, fake null, Instantiate (deep copy of a GameObject tree), Destroy, DontDestroyOnLoad, FindObjectOfType(s).
+// Stand-in of Unity's Object: name (a destroyed object's throws MissingReferenceException), fake null, Instantiate (deep copy of a GameObject tree), Destroy, DontDestroyOnLoad, FindObjectOfType(s).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -6,6 +6,11 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Object
     {
         internal string m_Name = "";
@@ -13,7 +18,14 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c && c.m_GameObject is not null ? c.m_GameObject.m_Name : m_Name; }
+            get
+            {
+                if (m_Destroyed)
+                {
+                    throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                }
+                return this is Component c && c.m_GameObject is not null ? c.m_GameObject.m_Name : m_Name;
+            }
             set
             {
                 if (this is Component c && c.m_GameObject is not null)
