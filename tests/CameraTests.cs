@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Pelbezo.Utility;
 using Plugin_Ext;
@@ -157,13 +158,14 @@ public class CameraTests
         };
         Spine.AnimationState.Played.Clear();
         Assert.True(Task.Run(() => { TestKit.Click(pages[0].Items[1].GetComponent<Button>()); StandIn.Run(0.2f); }).Wait(10000), "frames hang");
-        int[] tris = overlay.TrackedMeshes[0].TextureMapHelper.mesh.triangles;
+        var tris = (int[])typeof(Mesh).GetField("m_Triangles", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(overlay.TrackedMeshes[0].TextureMapHelper.mesh);
+        var offsets = typeof(Material).GetField("m_Offsets", BindingFlags.Instance | BindingFlags.NonPublic);
         Assert.Equal(40, tris.Chunk(3).Select(t => string.Join(",", t.Order())).Distinct().Count());
         var cells = new HashSet<Vector2>();
         for (int i = 0; i < 8; i++)
         {
             StandIn.Frame();
-            cells.Add(overlay.TrackedMeshes[1].TextureMapHelper.mats[0].GetTextureOffset("_MainTex"));
+            cells.Add(((Dictionary<string, Vector2>)offsets.GetValue(overlay.TrackedMeshes[1].TextureMapHelper.mats[0]))["_MainTex"]);
         }
         Assert.Equal(8, cells.Count(c => c.x < 1 && c.y < 1));
         Assert.Equal(new[] { "intro", "idle" }, Spine.AnimationState.Played);

@@ -32,7 +32,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
         public void SetColor(string name, Color value) { }
         public void SetFloat(string name, float value) { }
-        public Vector2 GetTextureOffset(string name) { return m_Offsets.TryGetValue(name, out var o) ? o : Vector2.zero; }
         public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
         public void SetTextureScale(string name, Vector2 value) { }
     }

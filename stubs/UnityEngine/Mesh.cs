@@ -32,11 +32,6 @@ namespace UnityEngine
             }
         }
 
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-        }
-
         public void SetTriangles(int[] triangles, int submesh) { m_Triangles = (int[])triangles.Clone(); }
 
         public Bounds bounds
