@@ -1,4 +1,4 @@
-// Tests of issue 5 [camera]: live face filters in the Selfie and Video scenes, the mouth, switching camera, taking a photo.
+// Tests of the live face filters in the Selfie and Video scenes, the mouth, switching camera, taking a photo.
 using System;
 using System.Collections.Generic;
 using System.IO;

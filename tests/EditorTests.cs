@@ -1,4 +1,4 @@
-// Tests of issue 6 [editor]: the photo editor (stickers, frames, text bubbles, animated stickers, gestures, OK, Back),
+// Tests of the photo editor (stickers, frames, text bubbles, animated stickers, gestures, OK, Back),
 // the makeup flow and the gallery pick.
 using System;
 using System.Collections.Generic;

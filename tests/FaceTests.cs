@@ -1,4 +1,4 @@
-// Tests of issue 4 [face]: the face tool example, FaceTool's detection on Debian's OpenCV and dlib, LandmarkUtil's smoothing rule.
+// Tests of the face tool example, FaceTool's detection on Debian's OpenCV and dlib, LandmarkUtil's smoothing rule.
 using System;
 using System.Collections.Generic;
 using System.IO;

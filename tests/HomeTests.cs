@@ -1,4 +1,4 @@
-// Tests of issue 3 [home]: the Home scene's intro and buttons, the rate-us prompt, the back key and the pop-up windows.
+// Tests of the Home scene's intro and buttons, the rate-us prompt, the back key and the pop-up windows.
 using System;
 using System.Reflection;
 using Plugin_Ext;

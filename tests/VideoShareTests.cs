@@ -1,4 +1,4 @@
-// Tests of issue 7 [video-share]: recording in the Video scene, and the Save & Share scene for photos and videos.
+// Tests of recording in the Video scene, and the Save & Share scene for photos and videos.
 using System;
 using System.Collections.Generic;
 using System.IO;
