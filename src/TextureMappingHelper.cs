@@ -68,13 +68,13 @@ public class TextureMappingHelper : MonoBehaviour
         {
 
             m_P29 = pointsInWebCamTexture[29];
-            Vector2 m_P36 = pointsInWebCamTexture[36];
-            Vector2 m_P45 = pointsInWebCamTexture[45];
-            Vector2 m_P42 = pointsInWebCamTexture[42];
+            Vector2 p36 = pointsInWebCamTexture[36];
+            Vector2 p45 = pointsInWebCamTexture[45];
+            Vector2 p42 = pointsInWebCamTexture[42];
 
             // The unit vector between the two landmarks is the face's horizontal axis. Every
             // face-relative offset and rotation below is derived from it.
-            m_HorizontalDir = (m_P45 - m_P36).normalized;
+            m_HorizontalDir = (p45 - p36).normalized;
             // Crossing the horizontal axis with Vector3.back gives the in-plane perpendicular. For
             // example, (1,0,0) × (0,0,-1) = (0,1,0).
             m_VerticalDir = Vector3.Cross(m_HorizontalDir.toVector3(), Vector3.back).toVector2().normalized;
@@ -193,10 +193,10 @@ public class TextureMappingHelper : MonoBehaviour
                     // For example, Scale (1,1), ratio 0.5 and H_UNIT 100 give a local scale of
                     // (50,50). The scale is set on every call, before the per-tween overrides
                     // below.
-                    var xSpingScale = this.Scale.x * m_SpineScaleRatio * H_UNIT;
-                    var ySpingScale = this.Scale.y * m_SpineScaleRatio * H_UNIT;
-                    var spingScale = new Vector2(xSpingScale, ySpingScale);
-                    this.transform.localScale = spingScale;
+                    var xSpineScale = this.Scale.x * m_SpineScaleRatio * H_UNIT;
+                    var ySpineScale = this.Scale.y * m_SpineScaleRatio * H_UNIT;
+                    var spineScale = new Vector2(xSpineScale, ySpineScale);
+                    this.transform.localScale = spineScale;
                     if (FixedOnLandMark >= 0)
                     {
                         var position = (fixedPointInLandMark + baseX * this.m_HorizontalDir * this.Offset.x + baseY * this.m_VerticalDir * this.Offset.y).toVector3(C.PART_DEPTH + this.Offset.z) + offset;
@@ -356,9 +356,9 @@ public class TextureMappingHelper : MonoBehaviour
                                 this.transform.localScale = new Vector3(60, 60, 1f);
                                 break;
                             case "Tree":
-                                // Mesh extents are half-sizes, so `centerBallon.x * 2` is the
+                                // Mesh extents are half-sizes, so `treeExtents.x * 2` is the
                                 // mesh's full width.
-                                Vector3 centerBallon = GetComponent<MeshFilter>().mesh.bounds.extents;
+                                Vector3 treeExtents = GetComponent<MeshFilter>().mesh.bounds.extents;
 
                                 Canvas canvas = FindObjectOfType<Canvas>();
                                 Vector2 canvasRect = canvas.GetComponent<RectTransform>().rect.size;
@@ -369,7 +369,6 @@ public class TextureMappingHelper : MonoBehaviour
                                 // of 2.5.
                                 float sizeCameraHeight = Camera.main.orthographicSize * 2.0f;
                                 float sizeCameraWidth = sizeCameraHeight * Camera.main.aspect;
-                                float treeOffset = sizeCameraWidth;
                                 Vector2 canvasRectBySprite = canvasRect / canvas.referencePixelsPerUnit;
                                 
                                 // The tree is anchored at the top centre of the screen and moved
@@ -382,8 +381,8 @@ public class TextureMappingHelper : MonoBehaviour
                                 // screen is not picked up.
                                 if(isTreeFirstAppear)
                                 {
-                                    treeScale = treeOffset / (centerBallon.x * 2);
-                                    treeOffestY = treeScale * (centerBallon.y);
+                                    treeScale = sizeCameraWidth / (treeExtents.x * 2);
+                                    treeOffestY = treeScale * (treeExtents.y);
                                     Debug.Log($"Offset Y: {treeOffestY}");
                                     isTreeFirstAppear = false;
                                 }
@@ -393,14 +392,13 @@ public class TextureMappingHelper : MonoBehaviour
                                 this.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                                 break;
                             case "CatBall":
-                                Vector3 centerBall = GetComponent<MeshFilter>().mesh.bounds.extents;
+                                Vector3 ballExtents = GetComponent<MeshFilter>().mesh.bounds.extents;
 
                                 Canvas canvas2 = FindObjectOfType<Canvas>();
                                 Vector2 canvasRect2 = canvas2.GetComponent<RectTransform>().rect.size;
 
                                 float sizeCameraHeight2 = Camera.main.orthographicSize * 2.0f;
                                 float sizeCameraWidth2 = sizeCameraHeight2 * Camera.main.aspect;
-                                float offset2 = sizeCameraWidth2;
                                 Vector2 canvasRectBySprite2 = canvasRect2 / canvas2.referencePixelsPerUnit;
                                 
                                 // The ball is anchored at the bottom-left screen corner. Its
@@ -409,8 +407,8 @@ public class TextureMappingHelper : MonoBehaviour
 
                                 if(isCatBallFirstAppear)
                                 {
-                                    ballScale = offset2 / (centerBall.x * 2);
-                                    ballOffestY = (ballScale-100) * (centerBall.y);
+                                    ballScale = sizeCameraWidth2 / (ballExtents.x * 2);
+                                    ballOffestY = (ballScale-100) * (ballExtents.y);
                                     isCatBallFirstAppear = false;
                                 }
                                 this.transform.localScale = new Vector3(ballScale - 100, ballScale - 100, 1f);
@@ -435,7 +433,7 @@ public class TextureMappingHelper : MonoBehaviour
                     this.transform.localRotation = Quaternion.Euler(Vector3.zero);
 
 
-                    List<Vector3> piv = new List<Vector3>();
+                    List<Vector3> vertices = new List<Vector3>();
                     // Null or empty indices leave the mesh untouched. Every index must be inside
                     // the point list.
                     if (indicesInLandmark != null && indicesInLandmark.Length > 0)
@@ -453,12 +451,12 @@ public class TextureMappingHelper : MonoBehaviour
                             px *= 1;
                             py *= -1;
 
-                            piv.Add(new Vector3(px, py, 0));
+                            vertices.Add(new Vector3(px, py, 0));
                         }
 
                         // The vertex order follows indicesInLandmark, so it must match the order
                         // the mesh's triangles expect.
-                        this.meshFilter.mesh.SetVertices(piv);
+                        this.meshFilter.mesh.SetVertices(vertices);
                     }
                     break;
             }
@@ -672,8 +670,8 @@ public class TextureMappingHelper : MonoBehaviour
     {
         while ( RenderType == RenderType.SEQUENCE )
         {
-            int m_X = 0;
-            int m_Y = 0;
+            int cellX = 0;
+            int cellY = 0;
 
             // numX and numY must both be positive, or the modulo and division throw. The
             // isvertical flag walks down each column before moving to the next one.
@@ -681,19 +679,19 @@ public class TextureMappingHelper : MonoBehaviour
             {
                 // For numX = 4, numY = 2 and frame 13: X = 13 % 4 = 1 and Y = (13 % 8) / 4 = 1.
                 // That gives offset (0.25, 0.5) and cell size (0.25, 0.5).
-                m_X = ( Time.frameCount % si.numX );
-                m_Y = ( Time.frameCount % ( si.numX * si.numY ) ) / si.numX;
+                cellX = ( Time.frameCount % si.numX );
+                cellY = ( Time.frameCount % ( si.numX * si.numY ) ) / si.numX;
             }
             else
             {
-                m_Y = ( Time.frameCount % si.numY );
-                m_X = ( Time.frameCount % ( si.numX * si.numY ) ) / si.numY;
+                cellY = ( Time.frameCount % si.numY );
+                cellX = ( Time.frameCount % ( si.numX * si.numY ) ) / si.numY;
             }
 
-            var m_OffsetX = 1.0f / si.numX;
-            var m_OffsetY = 1.0f / si.numY;
-            mat.SetTextureOffset ( PROPERTY_KEY, new Vector2 ( m_X * m_OffsetX, m_Y * m_OffsetY ) );
-            mat.SetTextureScale ( PROPERTY_KEY, new Vector2 ( m_OffsetX, m_OffsetY ) );
+            var cellWidth = 1.0f / si.numX;
+            var cellHeight = 1.0f / si.numY;
+            mat.SetTextureOffset ( PROPERTY_KEY, new Vector2 ( cellX * cellWidth, cellY * cellHeight ) );
+            mat.SetTextureScale ( PROPERTY_KEY, new Vector2 ( cellWidth, cellHeight ) );
 
             if ( si.duration != 0 )
             {
