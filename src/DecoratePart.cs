@@ -210,15 +210,15 @@ public class DecoratePart
                     }
 
                     string path = C.GetDecorateSpineData(spineName, spineData);
-                    var s = Resources.Load<Spine.Unity.SkeletonDataAsset>(path);
+                    var skeletonData = Resources.Load<Spine.Unity.SkeletonDataAsset>(path);
 
-                    if (s == null)
+                    if (skeletonData == null)
                     {
                         Debug.LogError("can not find :" + path);
                         return;
                     }
 
-                    tmh.SpineScript.skeletonDataAsset = s;
+                    tmh.SpineScript.skeletonDataAsset = skeletonData;
 
 
                     Spine.Unity.SkeletonRenderer sr = tmh.GetComponent<Spine.Unity.SkeletonRenderer>();
