@@ -170,7 +170,7 @@ public class FaceTool
 
         OpenCVForUnityUtils.SetImage(faceLandmarkDetector, rgbaMat);
 
-        List<List<Vector2>> result2 = new List<List<Vector2>>();
+        List<List<Vector2>> faceLandmarks = new List<List<Vector2>>();
 
         for (int i = 0; i < trackedRects.Count; i++)
         {
@@ -179,9 +179,9 @@ public class FaceTool
 
             // 检测人脸部特征
             var landmarks = faceLandmarkDetector.DetectLandmark(faceRect);
-            result2.Add(landmarks);
+            faceLandmarks.Add(landmarks);
         }
 
-        return result2;
+        return faceLandmarks;
     }
 }
