@@ -20,24 +20,24 @@ public class LandmarkUtil
             m_CachedPoints.Add(id, new List<List<Vector2>>());
         }
 
-        List<List<Vector2>> m_CachedPoint = m_CachedPoints[id];
+        List<List<Vector2>> history = m_CachedPoints[id];
 
         // remove first if number is larger
-        if (m_CachedPoint.Count > WEIGHT_NUMS.Length - 1)
+        if (history.Count > WEIGHT_NUMS.Length - 1)
         {
-            m_CachedPoint[0].Clear();
-            m_CachedPoint.RemoveAt(0);
+            history[0].Clear();
+            history.RemoveAt(0);
         }
 
-        m_CachedPoint.Add(points);
-        int act = Mathf.Min(m_CachedPoint.Count, WEIGHT_NUMS.Length);
+        history.Add(points);
+        int usedCount = Mathf.Min(history.Count, WEIGHT_NUMS.Length);
 
         List<Vector2> ret = Enumerable.Repeat(Vector2.zero, points.Count).ToList();
         float weight = 0;
-        for (int i = 0; i < act; i++)
+        for (int i = 0; i < usedCount; i++)
         {
-            int index = m_CachedPoint.Count - 1 - i;
-            List<Vector2> v = m_CachedPoint[index];
+            int index = history.Count - 1 - i;
+            List<Vector2> v = history[index];
             float w = WEIGHT_NUMS[i];
             weight += w;
             for (int j = 0; j < v.Count; j++)
