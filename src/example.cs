@@ -35,11 +35,11 @@ public class example : MonoBehaviour
 
         if (GUI.Button(new Rect(10, 120, 100, 100), "Detect Face LandeMark"))
         {
-            Mat _rgbaMat = new Mat(inputImage.height, inputImage.width, CvType.CV_8UC4);
-            OpenCVForUnity.Utils.texture2DToMat(inputImage, _rgbaMat);
+            Mat rgbaMat = new Mat(inputImage.height, inputImage.width, CvType.CV_8UC4);
+            OpenCVForUnity.Utils.texture2DToMat(inputImage, rgbaMat);
 
-            var landmarks = FaceTool.DetectFaceLandmark(_rgbaMat);
-            _rgbaMat.Dispose();
+            var landmarks = FaceTool.DetectFaceLandmark(rgbaMat);
+            rgbaMat.Dispose();
             if (landmarks != null && landmarks.Count > 0)
             {
                 foreach (var point in landmarks.First())
