@@ -40,17 +40,17 @@ public class FilterSetScript : UGUIBehaviour
         return cellSize;
     }
 
-    private RectTransform m_TargetSize;
+    private RectTransform m_Target;
 
     public void SetTarget(RectTransform target)
     {
-        m_TargetSize = target;
+        m_Target = target;
     }
 
     void Update()
     {
         // Tracks the viewport size every frame; SetTarget must be called first or this throws.
-        rectTransform.sizeDelta = m_TargetSize.rect.size;
+        rectTransform.sizeDelta = m_Target.rect.size;
         ReLayout();
     }
 }
