@@ -68,12 +68,12 @@ public class FilterIconScript : LockItemScript
                 Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/MagicWand", AudioManager.SoundType.SFX);
                 // Resets both voice flags on both variants so that reselecting a filter replays
                 // its lines.
-                var info1 = Singleton<FilterManager>.Instance.FilterInfosOpenMouth[filterInfo.FilterId];
-                info1.openMouthVOPlayed = false;
-                info1.closeMouthVOPlayed = false;
-                var info2 = Singleton<FilterManager>.Instance.FilterInfosCloseMouth[filterInfo.FilterId];
-                info2.openMouthVOPlayed = false;
-                info2.closeMouthVOPlayed = false;
+                var openMouthInfo = Singleton<FilterManager>.Instance.FilterInfosOpenMouth[filterInfo.FilterId];
+                openMouthInfo.openMouthVOPlayed = false;
+                openMouthInfo.closeMouthVOPlayed = false;
+                var closeMouthInfo = Singleton<FilterManager>.Instance.FilterInfosCloseMouth[filterInfo.FilterId];
+                closeMouthInfo.openMouthVOPlayed = false;
+                closeMouthInfo.closeMouthVOPlayed = false;
                 Singleton<FilterManager>.Instance.SwitchFilterSet(filterInfo, this);
                 string bgm = C.GetBGM(filterInfo.FilterId);
                 Singleton<AudioManager>.Instance.PlaySound(bgm, AudioManager.SoundType.BackgroundMusic, true);
