@@ -100,25 +100,25 @@ public class GlobalTouch : Image, IPointerDownHandler, IPointerUpHandler, IPoint
         case TouchAction.SingleMove:
             // A zero lastPos means no previous sample, so a zero delta is sent. A real touch at
             // exactly (0,0) is treated the same.
-            var pos = (Vector2)(lastPos == Vector3.zero ? Vector3.zero : (Input.mousePosition - lastPos));
+            var delta = (Vector2)(lastPos == Vector3.zero ? Vector3.zero : (Input.mousePosition - lastPos));
             if (OnMove != null) {
-                OnMove (pos);
+                OnMove (delta);
             }
 
             lastPos = Input.mousePosition;
             break;
         case TouchAction.SingleRotateAndZoom:
             if (Input.touchCount == 1) {
-                var temp = Input.touches [0];
+                var touch = Input.touches [0];
                 // The panel's centre in screen pixels stands in for a second finger, and its
                 // movement since last frame is that finger's delta.
                 var centerPos = (Vector2)(ControlPanel.Instance.transform.localPosition +
                                 new Vector3 (Screen.width * 0.5f, Screen.height * 0.5f));
-                var temp2 = centerPos - lastCenterPos;
-                if (temp.phase == TouchPhase.Moved) {
-                    DoublePositionToRotateAndZoom (centerPos, temp.position, temp2, temp.deltaPosition);
+                var centerDelta = centerPos - lastCenterPos;
+                if (touch.phase == TouchPhase.Moved) {
+                    DoublePositionToRotateAndZoom (centerPos, touch.position, centerDelta, touch.deltaPosition);
                 }
-                Debug.Log (centerPos + "   " + temp2);
+                Debug.Log (centerPos + "   " + centerDelta);
                 lastCenterPos = centerPos;
                 break;
             } else {
@@ -129,11 +129,11 @@ public class GlobalTouch : Image, IPointerDownHandler, IPointerUpHandler, IPoint
         case TouchAction.DoubleMove:
             break;
         case TouchAction.DoubleRotateAndZoom:
-            var temp1 = Input.touches [0];
-            var temp3 = Input.touches [1];
+            var firstTouch = Input.touches [0];
+            var secondTouch = Input.touches [1];
             // Skips frames where neither finger moved.
-            if (temp1.phase == TouchPhase.Moved || temp3.phase == TouchPhase.Moved) {
-                DoublePositionToRotateAndZoom (temp1.position, temp3.position, temp1.deltaPosition, temp3.deltaPosition);
+            if (firstTouch.phase == TouchPhase.Moved || secondTouch.phase == TouchPhase.Moved) {
+                DoublePositionToRotateAndZoom (firstTouch.position, secondTouch.position, firstTouch.deltaPosition, secondTouch.deltaPosition);
             }
             break;
         }
