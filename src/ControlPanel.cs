@@ -157,21 +157,21 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         if (isGlobalTouch)
         {
             // Gesture handlers are static, so the last started panel owns them.
-            GlobalTouch.OnRotate = (obj) =>
+            GlobalTouch.OnRotate = (angle) =>
             {
                 if(editDecal)
 
-                editDecal.transform.Rotate(Vector3.back, -obj, Space.World);
+                editDecal.transform.Rotate(Vector3.back, -angle, Space.World);
             };
 
 
-            GlobalTouch.OnZoom = (obj) =>
+            GlobalTouch.OnZoom = (zoom) =>
             {
                 if(editDecal)
                 {
-                   Vector2 now = new Vector2(editDecal.width,editDecal.height) * (1 + obj);
+                   Vector2 now = new Vector2(editDecal.width,editDecal.height) * (1 + zoom);
 
-            // obj is a relative change: 0.1 grows the decal 10%. A step past the screen or under
+            // zoom is a relative change: 0.1 grows the decal 10%. A step past the screen or under
             // fixedWidth/6 on either axis is dropped, not clamped.
             if(now.x > Screen.width || now.y > Screen.height || now.x < fixedWidth/6 || now.y < fixedWidth/6)
             {
@@ -187,11 +187,11 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                 return editDecal !=null || myValue;
              };
 
-            GlobalTouch.OnMove = (obj) =>
+            GlobalTouch.OnMove = (delta) =>
             {
                 if(editDecal)
                 {
-                    editDecal.transform.localPosition += new Vector3(obj.x,obj.y);
+                    editDecal.transform.localPosition += new Vector3(delta.x,delta.y);
                 }
             };
 
