@@ -346,7 +346,7 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     private Vector3 DetectButtonCollide(Vector3 pos, int collideMask)
     {
         
-        Vector3 b = new Vector3(pos.x,pos.y,pos.z);
+        Vector3 clamped = new Vector3(pos.x,pos.y,pos.z);
 
         int buttonRangeGap = ControlPanel.ButtonGap + ControlPanel.buttonWidth;
         // Example: (32+128)/2 = 80 px margin, and 240 px on a masked side, so with move_xMax 540
@@ -370,20 +370,20 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         
 
         if (left) {
-            b.x = xMin;
+            clamped.x = xMin;
         }
         // Right is applied after left, so if both apply, right wins; likewise top wins over
         // bottom.
         if (right) {
-            b.x = xMax;
+            clamped.x = xMax;
         }
         if (bot) {
-            b.y = yMin;
+            clamped.y = yMin;
         }
         if (top) {
-            b.y = yMax;
+            clamped.y = yMax;
         }
-        return b;
+        return clamped;
     }
 
     public void OnClickHorizontal()
@@ -484,8 +484,7 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
     public void SetDecalSize(float x, float y)
     {
-        Vector2 newSize =  new Vector2(x,y);
-        SetDecalSize(newSize);
+        SetDecalSize(new Vector2(x,y));
     }
 
     /// <summary>
