@@ -40,50 +40,48 @@ public class DecalManager : Singleton<DecalManager>
     public Decal AddDecalByID (int decalId)
     {
         // Throws KeyNotFoundException for an id absent from the config.
-        DecalInfo decal = DecalInfoDic [decalId];
-        var t = AddDecal (decal);
-        return t;
+        DecalInfo info = DecalInfoDic [decalId];
+        return AddDecal (info);
     }
 
-    public Decal AddDecal (DecalInfo decal)
+    public Decal AddDecal (DecalInfo info)
     {
-        Texture2D tex = TextureUtils.LoadFromStreamingPath (C.GetStickerPath (decal.name));
-        var script = CreateDecalGameObject (decal, tex);
-        return script;
+        Texture2D tex = TextureUtils.LoadFromStreamingPath (C.GetStickerPath (info.name));
+        return CreateDecalGameObject (info, tex);
     }
 
-    static Decal CreateDecalGameObject (DecalInfo decal, Texture2D tex)
+    static Decal CreateDecalGameObject (DecalInfo info, Texture2D tex)
     {
         var prefab = DecalManager.Instance.DecalItemPrefab;
         var root = DecalManager.Instance.DecalRoot;
-        Decal t = decal.type == 5 ? prefab.Add<TextBubbleDecal> (root) : decal.type == 6 ? prefab.Add<AnimationDecal> (root) : prefab.Add<Decal> (root);
-        t.decalInfo = decal;
+        Decal decal = info.type == 5 ? prefab.Add<TextBubbleDecal> (root) : info.type == 6 ? prefab.Add<AnimationDecal> (root) : prefab.Add<Decal> (root);
+        decal.decalInfo = info;
         float w = 0;
         float h = 0;
         // Width is a fraction of screen width and height keeps the image's aspect. For example,
         // 1080 px × 0.25 gives 270 wide, and a 200×100 texture then gives 135 high. Type 6 takes
         // the aspect from one sequence cell; other types leave both at 0.
-        switch (decal.type) {
+        switch (info.type) {
         case 1:
         case 2:
         case 3:
         case 4:
         case 5:
-            w = Screen.width * (float)decal.size_rate_w;
-            h = w * tex.height / (float)tex.width;
+            w = Screen.width * (float)info.size_rate_w;
+            h = w * tex.height / tex.width;
             break;
         case 6:
-            w = Screen.width * (float)decal.size_rate_w;
-            h = w * (float)decal.sequence.cell_height / (float)decal.sequence.cell_width;
+            w = Screen.width * (float)info.size_rate_w;
+            h = w * info.sequence.cell_height / info.sequence.cell_width;
             break;
         }
         Log.d (w + "   " + h);
-        t.SetTexture (tex);
-        t.Initialize ();
-        t.SetSize (w, h);
+        decal.SetTexture (tex);
+        decal.Initialize ();
+        decal.SetSize (w, h);
         // Millisecond is only the 0–999 part of the current second.
-        t.name = t.decalInfo.id.ToString () + DateTime.Now.Millisecond;
-        return t;
+        decal.name = decal.decalInfo.id.ToString () + DateTime.Now.Millisecond;
+        return decal;
     }
 
 }
