@@ -30,8 +30,8 @@ public class TextBubbleDecal : Decal
         InputRectTransform.offsetMax = Vector2.zero;
         InputRectTransform.offsetMin = Vector2.zero;
         // Outside editing the text is not a raycast target, so touches on it reach the decal.
-        InputScript.onEndEdit.AddListener (t => {
-            Log.d ("SSSF:" + t);
+        InputScript.onEndEdit.AddListener (text => {
+            Log.d ("SSSF:" + text);
             InputScript.textComponent.raycastTarget = false;
         });
         InputScript.text = string.Empty;
@@ -65,9 +65,9 @@ public class TextBubbleDecal : Decal
         // reads mirrored or upside down.
         currentRightSide = transform.rotation * RightSide;
         currentUp = transform.rotation * UpSide;
-        var x = currentRightSide.x > 0 ? 0 : 180;
-        var y = currentUp.y > 0 ? 0 : 180;
-        InputScript.transform.localRotation = Quaternion.Euler (y, x, 0);
+        var yAngle = currentRightSide.x > 0 ? 0 : 180;
+        var xAngle = currentUp.y > 0 ? 0 : 180;
+        InputScript.transform.localRotation = Quaternion.Euler (xAngle, yAngle, 0);
         // Below 15 units in either dimension the text is hidden rather than drawn cramped.
         if (InputRectTransform.rect.width < MinThreshold || InputRectTransform.rect.height < MinThreshold) {
             InputScript.textComponent.enabled = false;
