@@ -16,8 +16,7 @@ public class CurrentSelection : MonoBehaviour
         GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("ControlFrame"));
         obj.name = "CurrentSelection";
         obj.transform.SetParent(parent.transform, false);
-        CurrentSelection cs =  obj.GetComponent<CurrentSelection>();
-        Instance = cs;
+        Instance = obj.GetComponent<CurrentSelection>();
         return obj;
     }
 
