@@ -63,7 +63,7 @@ public class PhotoEditSceneScript : SceneBaseScript
             else
                 Singleton<GameMgr>.Instance.LoadScene(m_SceneData.BackSceneName);
         });
-        if ((bool)OkBtn)
+        if (OkBtn)
         {
             OkBtn.RemoveAllAndAddOnClickAction(OnClickOkBtn);
         }
@@ -124,15 +124,15 @@ public class PhotoEditSceneScript : SceneBaseScript
                 }
                 // The bottom panel is 2.8 cells tall. The ad area is added on top of that for its
                 // y position.
-                var height2 = 2.8f * m_CellSize.y;
-                var height3 = height2 + C.AdAreaHeight;
-                BottomStickerPart.sizeDelta = new Vector2(BottomStickerPart.sizeDelta.x, height2);
-                BottomStickerPart.anchoredPosition = new Vector2(0, height3);
-                BottomPanelManager._instance.SetOriginalYPos(height3);
+                var panelHeight = 2.8f * m_CellSize.y;
+                var panelY = panelHeight + C.AdAreaHeight;
+                BottomStickerPart.sizeDelta = new Vector2(BottomStickerPart.sizeDelta.x, panelHeight);
+                BottomStickerPart.anchoredPosition = new Vector2(0, panelY);
+                BottomPanelManager._instance.SetOriginalYPos(panelY);
                 // Stored so SetEditPanel can restore the same touch area later.
-                posy = height3;
+                posy = panelY;
                 // The touch area is given as a fraction of screen height.
-                GlobalTouch.SetArea(height3 / PanelScalar.ScreenSize.y);
+                GlobalTouch.SetArea(panelY / PanelScalar.ScreenSize.y);
                 ScrollSnapRect.Init();
                 PluginManager.Instance.OnAdsRemoveHandler += OnCloseVideo;
                 PluginManager.Instance.OnAdsShowHandler += OnAdsShow;
