@@ -119,7 +119,7 @@ public class PhotoEditSceneScript : SceneBaseScript
                             icon.SetDecalInfo(Singleton<DecalManager>.Instance.DecalInfos[i * StickerPageScript.StickerCount + j]);
                         }
 
-                        icon.SetOwnner(this);
+                        icon.SetOwner(this);
                     }
                 }
                 // The bottom panel is 2.8 cells tall. The ad area is added on top of that for its

@@ -131,7 +131,7 @@ public class StickerIconScript : LockItemScript
 
     }
 
-    public void SetOwnner(PhotoEditSceneScript sceneScript)
+    public void SetOwner(PhotoEditSceneScript sceneScript)
     {
         m_OwnerSceneScript = sceneScript;
     }
