@@ -38,9 +38,9 @@ public class StickerPageScript : UGUIBehaviour
     public Vector2 ReLayout()
     {
         float width = this.rectTransform.sizeDelta.x;
-        float height = width / StickerCount * RowCount;
-        var w = height  - space.x;
-        var cell = new Vector2(w, w);
+        float columnWidth = width / StickerCount * RowCount;
+        var side = columnWidth  - space.x;
+        var cell = new Vector2(side, side);
         gridGroup.cellSize = cell;
         return cell;
     }
