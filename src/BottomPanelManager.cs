@@ -12,7 +12,7 @@ public class BottomPanelManager :  UGUIBehaviour {
 	public Button bottomPanelCheck ;
 	private float hideTime;
 	private float curTime ;
-	private PhotoEditSceneScript editManager ;
+	private PhotoEditSceneScript editScene ;
 
 
 
@@ -25,7 +25,7 @@ public class BottomPanelManager :  UGUIBehaviour {
 		_instance = this;
 	}
 	void Start () {
-		editManager = FindObjectOfType<PhotoEditSceneScript> ();
+		editScene = FindObjectOfType<PhotoEditSceneScript> ();
 		// Starts off to the right by its own width at originalY; Awake never sets originalY, so it
 		// must be set through SetOriginalYPos before this Start runs or the panel starts at Y 0.
 		rectTransform.anchoredPosition = new Vector2(rectTransform.sizeDelta.x,originalY);
@@ -66,8 +66,8 @@ public class BottomPanelManager :  UGUIBehaviour {
 	/// </summary>
 	private void BottomPanelStateChange(bool up){
 		if(up){
-			if(editManager != null){
-				editManager.SetEditPanel (true);
+			if(editScene != null){
+				editScene.SetEditPanel (true);
 			}
 			curTime = 0;
 			rectTransform.DOAnchorPosY (originalY, 0.5f);
@@ -87,8 +87,8 @@ public class BottomPanelManager :  UGUIBehaviour {
 					this.curTime = 0;
 				});
 			}
-			if(editManager != null){
-				editManager.SetEditPanel (false);
+			if(editScene != null){
+				editScene.SetEditPanel (false);
 			}
 			rectTransform.DOAnchorPosY (-21f, 1f);
 			isHide = true;
