@@ -157,21 +157,21 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         if (isGlobalTouch)
         {
             // Gesture handlers are static, so the last started panel owns them.
-            GlobalTouch.OnRotate = (obj) =>
+            GlobalTouch.OnRotate = (angle) =>
             {
                 if(editDecal)
 
-                editDecal.transform.Rotate(Vector3.back, -obj, Space.World);
+                editDecal.transform.Rotate(Vector3.back, -angle, Space.World);
             };
 
 
-            GlobalTouch.OnZoom = (obj) =>
+            GlobalTouch.OnZoom = (zoom) =>
             {
                 if(editDecal)
                 {
-                   Vector2 now = new Vector2(editDecal.width,editDecal.height) * (1 + obj);
+                   Vector2 now = new Vector2(editDecal.width,editDecal.height) * (1 + zoom);
 
-            // obj is a relative change: 0.1 grows the decal 10%. A step past the screen or under
+            // zoom is a relative change: 0.1 grows the decal 10%. A step past the screen or under
             // fixedWidth/6 on either axis is dropped, not clamped.
             if(now.x > Screen.width || now.y > Screen.height || now.x < fixedWidth/6 || now.y < fixedWidth/6)
             {
@@ -187,11 +187,11 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                 return editDecal !=null || myValue;
              };
 
-            GlobalTouch.OnMove = (obj) =>
+            GlobalTouch.OnMove = (delta) =>
             {
                 if(editDecal)
                 {
-                    editDecal.transform.localPosition += new Vector3(obj.x,obj.y);
+                    editDecal.transform.localPosition += new Vector3(delta.x,delta.y);
                 }
             };
 
@@ -346,7 +346,7 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     private Vector3 DetectButtonCollide(Vector3 pos, int collideMask)
     {
         
-        Vector3 b = new Vector3(pos.x,pos.y,pos.z);
+        Vector3 clamped = new Vector3(pos.x,pos.y,pos.z);
 
         int buttonRangeGap = ControlPanel.ButtonGap + ControlPanel.buttonWidth;
         // Example: (32+128)/2 = 80 px margin, and 240 px on a masked side, so with move_xMax 540
@@ -370,20 +370,20 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         
 
         if (left) {
-            b.x = xMin;
+            clamped.x = xMin;
         }
         // Right is applied after left, so if both apply, right wins; likewise top wins over
         // bottom.
         if (right) {
-            b.x = xMax;
+            clamped.x = xMax;
         }
         if (bot) {
-            b.y = yMin;
+            clamped.y = yMin;
         }
         if (top) {
-            b.y = yMax;
+            clamped.y = yMax;
         }
-        return b;
+        return clamped;
     }
 
     public void OnClickHorizontal()
@@ -484,8 +484,7 @@ public class ControlPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
     public void SetDecalSize(float x, float y)
     {
-        Vector2 newSize =  new Vector2(x,y);
-        SetDecalSize(newSize);
+        SetDecalSize(new Vector2(x,y));
     }
 
     /// <summary>
