@@ -70,7 +70,7 @@ public class HomeSceneScript : SceneBaseScript
     {
         if (type == AdType.MEDIUM_RECTANGLE)
         {
-            AudioManager.Instance.PlaySound("Audios/home bgm", AudioManager.SoundType.BackgroundMusic, true);
+            AudioManager.Instance.PlaySound(C.HOME_BGM, AudioManager.SoundType.BackgroundMusic, true);
         }
     }
     /// <summary>
@@ -100,7 +100,7 @@ public class HomeSceneScript : SceneBaseScript
             });
 
         });
-        AudioManager.Instance.PlaySound("Audios/home bgm", AudioManager.SoundType.BackgroundMusic, true);
+        AudioManager.Instance.PlaySound(C.HOME_BGM, AudioManager.SoundType.BackgroundMusic, true);
     }
 
     #region FormerVersion
@@ -136,12 +136,12 @@ public class HomeSceneScript : SceneBaseScript
         MoreGameBtn.gameObject.SetActive(true);
         CoroutineManager.Instance.DoActionWithDelay(() =>
         {
-            ModuleManager.Instance.EnterModule("selfie1.0_home", false);
+            ModuleManager.Instance.EnterModule(C.MODULE_NAME_HOME, false);
             Debug.Log("Enter Home");
         }, 0.3f);
         StartCoroutine(RunLogo());
         logoAnim.AnimationState.SetAnimation(0, "show", false);
-        AudioManager.Instance.PlaySound("Audios/VoiceOver/VO_logo", AudioManager.SoundType.VoiceOver,false);
+        AudioManager.Instance.PlaySound(C.VO_LOGO, AudioManager.SoundType.VoiceOver,false);
         // Any completion on this skeleton switches the logo into the stand_by loop.
         logoAnim.AnimationState.Complete += delegate(TrackEntry track)
         {
@@ -150,7 +150,7 @@ public class HomeSceneScript : SceneBaseScript
         LogoAnim.GetComponent<Button>().
         RemoveAllAndAddOnClickAction(() =>
         {
-            AudioManager.Instance.PlaySound("Audios/VoiceOver/VO_logo", AudioManager.SoundType.VoiceOver, false);
+            AudioManager.Instance.PlaySound(C.VO_LOGO, AudioManager.SoundType.VoiceOver, false);
         });
 
         // Counts home visits within this app session; the count is static, so it survives scene
@@ -163,8 +163,8 @@ public class HomeSceneScript : SceneBaseScript
                 () =>
                 {
                     CreateParticle(Selfie.transform);
-                    AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
-                }, 0f, "Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX),
+                    AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
+                }, 0f, C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX),
             ActionInfo.GetOne(
                 () =>
                 {
@@ -175,10 +175,10 @@ public class HomeSceneScript : SceneBaseScript
                         
                         if (value)
                         {
-                            ModuleManager.Instance.EnterModule("selfie1.0_core_selfie", false);
+                            ModuleManager.Instance.EnterModule(C.MODULE_NAME_SELFIE, false);
                             // Loading scene reads these statics on Start, so they must be set
                             // before LoadScene.
-                            LoadingSceneScript.DELAY_TIME = 3.5f;
+                            LoadingSceneScript.DELAY_TIME = C.SCENE_LOADING_TIME;
                             LoadingSceneScript.SCENE_NAME = C.SELFIE_SCENE_NAME;
 
                             EditManager.Instance.SetEditType(EditType.PhotoEdit);
@@ -191,7 +191,7 @@ public class HomeSceneScript : SceneBaseScript
                         PluginManager.Instance.OnPermissionAction = null;
                     };
                     PluginManager.Instance.permissiom.requestRuntimePermissions(101, 4L);
-                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, "Audios/VoiceOver/VO_selfie", AudioManager.SoundType.VoiceOver),
+                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, C.VO_SELFIE, AudioManager.SoundType.VoiceOver),
             BAT.ShakeScale
         );
 
@@ -200,22 +200,22 @@ public class HomeSceneScript : SceneBaseScript
                 () =>
                 {
                     CreateParticle(Comic.transform);
-                    AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
-                }, 0f, "Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX),
+                    AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
+                }, 0f, C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX),
             ActionInfo.GetOne(
                 () =>
                 {
-                    ModuleManager.Instance.EnterModule("selfie1.0_core_comic", false);
+                    ModuleManager.Instance.EnterModule(C.MODULE_NAME_COMIC, false);
                     // Makeup mode switches the edit type, giving 8 pages of stickers and page
                     // points instead of 4.
                     EditManager.Instance.SetEditType(EditType.MakeUp);
                     Destroy(m_Particles);
-                    LoadingSceneScript.DELAY_TIME = 3.5f;
+                    LoadingSceneScript.DELAY_TIME = C.SCENE_LOADING_TIME;
                     LoadingSceneScript.SCENE_NAME = C.MAKEUP_SCENE_NAME;
                     GameMgr.Instance.LoadScene(C.LOADING_SCENE_NAME);
                     AudioManager.Instance.StopSound(AudioManager.SoundType.BackgroundMusic);
                     AudioManager.Instance.StopSound(AudioManager.SoundType.VoiceOver);
-                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, "Audios/VoiceOver/VO_makeup", AudioManager.SoundType.VoiceOver),
+                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, C.VO_COMIC, AudioManager.SoundType.VoiceOver),
             BAT.ShakeScale
         );
 
@@ -224,8 +224,8 @@ public class HomeSceneScript : SceneBaseScript
                 () =>
                 {
                     CreateParticle(Video.transform);
-                    AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
-                }, 0f, "Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX),
+                    AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
+                }, 0f, C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX),
             ActionInfo.GetOne(
                 () =>
                 {
@@ -233,8 +233,8 @@ public class HomeSceneScript : SceneBaseScript
                     {
                         if (value)
                         {
-                            ModuleManager.Instance.EnterModule("selfie1.0_core_video", false);
-                            LoadingSceneScript.DELAY_TIME = 3.5f;
+                            ModuleManager.Instance.EnterModule(C.MODULE_NAME_VIDEO, false);
+                            LoadingSceneScript.DELAY_TIME = C.SCENE_LOADING_TIME;
                             LoadingSceneScript.SCENE_NAME = C.VIDEO_SCENE_NAME;
                             GameMgr.Instance.LoadScene(C.LOADING_SCENE_NAME);
                             AudioManager.Instance.StopSound(AudioManager.SoundType.BackgroundMusic);
@@ -245,7 +245,7 @@ public class HomeSceneScript : SceneBaseScript
                         PluginManager.Instance.OnPermissionAction = null;
                     };
                     PluginManager.Instance.permissiom.requestRuntimePermissions(101, 4L);
-                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, "Audios/VoiceOver/VO_record", AudioManager.SoundType.VoiceOver),
+                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, C.VO_RECORD, AudioManager.SoundType.VoiceOver),
             BAT.ShakeScale
         );
 
@@ -254,8 +254,8 @@ public class HomeSceneScript : SceneBaseScript
                 () =>
                 {
                     CreateParticle(Album.transform);
-                    AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
-                }, 0f, "Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX),
+                    AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
+                }, 0f, C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX),
             ActionInfo.GetOne(
                 () =>
                 {
@@ -269,8 +269,8 @@ public class HomeSceneScript : SceneBaseScript
                     {
                         if (value)
                         {
-                            ModuleManager.Instance.EnterModule("selfie1.0_core_album", false);
-                            AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
+                            ModuleManager.Instance.EnterModule(C.MODULE_NAME_ALBUM, false);
+                            AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
                             ImagePickerUtils.Instance.PickOneImage();
                             AudioManager.Instance.StopSound(AudioManager.SoundType.VoiceOver);
                             AudioManager.Instance.StopSound(AudioManager.SoundType.BackgroundMusic);
@@ -284,7 +284,7 @@ public class HomeSceneScript : SceneBaseScript
                     };
                     // Album asks with a different permission code than camera and video.
                     PluginManager.Instance.permissiom.requestRuntimePermissions(101, 8388608L);
-                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, "Audios/VoiceOver/VO_ablum", AudioManager.SoundType.VoiceOver),
+                }, C.BUTTON_ACTION_DELAY_WITH_SOUND, C.VO_ABLUM, AudioManager.SoundType.VoiceOver),
             BAT.ShakeScale
         );
 
@@ -352,14 +352,14 @@ public class HomeSceneScript : SceneBaseScript
         PrivacyPolicy.AddOnClickAction(ActionInfo.GetDefault(),
                     ActionInfo.GetOne(() =>
                     {
-                        Application.OpenURL("http://www.studio.example/privacy/");
+                        Application.OpenURL(C.STUDIO_PRIVACY_SITE);
                     }, C.BUTTON_ACTION_DELAY_WITH_SOUND, "", AudioManager.SoundType.SFX),
                     BAT.ShakeScale
          );
         Debug.Log("HOMETIMES: " + HOME_TIMES);
         // Auto rate prompt appears on every third home visit until the user rates from this
         // prompt; the counter then resets, so it can repeat.
-        if (HOME_TIMES >= 3 && PlayerPrefs.GetInt("HasRated", 0) != 1)
+        if (HOME_TIMES >= C.HOME_TIMES_BEFORE_RATEUS && PlayerPrefs.GetInt(C.HasRated, 0) != 1)
         {
             CoroutineManager.Instance.DoActionWithDelay(() =>
                 {
@@ -376,7 +376,7 @@ public class HomeSceneScript : SceneBaseScript
                         {
                             // Only this auto prompt records HasRated; rating from the Rate Us
                             // button does not stop future prompts.
-                            PlayerPrefs.SetInt("HasRated", 1);
+                            PlayerPrefs.SetInt(C.HasRated, 1);
                             PluginManager.Instance.RateUs();
                         }, () =>
                         {
