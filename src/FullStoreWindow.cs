@@ -91,20 +91,20 @@ public class FullStoreWindow: StoreWindow
         });
         // The full pack shakes repeatedly to draw attention. The sequence is set to 1000 loops,
         // not infinite.
-        Sequence s = DOTween.Sequence();
+        Sequence shake = DOTween.Sequence();
         
-        s.Append(
+        shake.Append(
             this.fullPack.rectTransform.DOShakeScale(0.5f, 0.13f, 10, 90, true).SetDelay(2.5f)
             ).AppendInterval(2.5f).SetLoops(1000);
     }
 
     protected override void OnOpened()
     {
-        Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/pop_up_open");
-        Sequence s = DOTween.Sequence();
+        Singleton<AudioManager>.Instance.PlaySound(C.POP_SHOP_AUDIO_OPEN);
+        Sequence opening = DOTween.Sequence();
         
         // Append plays the packs one after another, 0.3 s each, so all five are shown after 1.5 s.
-        s.Append(this.fullPack.rectTransform.DOScale(Vector2.one, 0.3f))
+        opening.Append(this.fullPack.rectTransform.DOScale(Vector2.one, 0.3f))
             .Append(this.makeUpPack.rectTransform.DOScale(Vector2.one, 0.3f))
             .Append(this.filtersPack.rectTransform.DOScale(Vector2.one, 0.3f))
             .Append(this.decorationsPack.rectTransform.DOScale(Vector2.one, 0.3f))
@@ -113,14 +113,14 @@ public class FullStoreWindow: StoreWindow
 
     protected override void OnClosed()
     {
-        Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/pop_up_close");
+        Singleton<AudioManager>.Instance.PlaySound(C.POP_SHOP_AUDIO_CLOSE);
     }
 
     /// <summary>
     /// Virtual, so a subclass can handle being offline differently.
     /// </summary>
     protected virtual void OnNetUnavailable() {
-        var popWindow = Singleton<PopWindowMgr>.Instance.Open<AlertWindow>(C.ALERT_WINDOW_NAME, WindowAnimationType.ScaleFromCenter) as AlertWindow;
+        var popWindow = Singleton<PopWindowMgr>.Instance.Open<AlertWindow>(C.ALERT_WINDOW_NAME, WindowAnimationType.ScaleFromCenter);
         popWindow.SetText("Please check your network!");
     }
 }

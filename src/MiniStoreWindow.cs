@@ -31,12 +31,12 @@ public class MiniStoreWindow:StoreWindow
         // A click on the window's own Button closes it.
         GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()=>
         {
-            AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+            AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
             Close();
         });
         fullPack.AddOnClickAction(delegate
        {
-            AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+            AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
             // Purchase and ad buttons check the network first; offline they show an alert and
             // leave the window open.
             if (!PluginManager.netAvailable)
@@ -50,7 +50,7 @@ public class MiniStoreWindow:StoreWindow
         });
         givenPack.AddOnClickAction(delegate
        {
-            AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+            AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
             if (!PluginManager.netAvailable)
             {
                 this.OnNetUnavailable();
@@ -73,7 +73,7 @@ public class MiniStoreWindow:StoreWindow
 
         this.GetItFreeBtn.AddOnClickAction(delegate
        {
-            AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+            AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
             if(!PluginManager.netAvailable)
             {
                 this.OnNetUnavailable();
@@ -84,10 +84,10 @@ public class MiniStoreWindow:StoreWindow
             Close();
         });
 
-        var Shake1 = DOTween.Sequence();
+        var shake = DOTween.Sequence();
         // Each cycle waits 1s, shakes 0.5s and pauses 0.5s, so 1000 loops keep the button shaking
         // for about 2000 seconds.
-        Shake1.Append(GetItFreeBtn.gameObject.GetComponent<RectTransform>().DOShakeScale(0.5f, 0.13f, 10, 90,true).SetDelay(1f)).AppendInterval(0.5f).SetLoops(1000);
+        shake.Append(GetItFreeBtn.gameObject.GetComponent<RectTransform>().DOShakeScale(0.5f, 0.13f, 10, 90,true).SetDelay(1f)).AppendInterval(0.5f).SetLoops(1000);
         this.Rotate(50); 
     }
 
@@ -126,14 +126,14 @@ public class MiniStoreWindow:StoreWindow
 
     protected override void OnOpened()
     {
-        AudioManager.Instance.PlaySound("Audios/SFX/pop_up_open", AudioManager.SoundType.SFX);
+        AudioManager.Instance.PlaySound(C.POP_SHOP_AUDIO_OPEN, AudioManager.SoundType.SFX);
 
         var opening = DOTween.Sequence();
         opening.Append(givenPack.rectTransform.DOScale(Vector2.one, 0.3f)).Append(StoreBtn.rectTransform.DOScale(Vector2.one, 0.3f));
     }
     protected override void OnClosed()
     {
-        AudioManager.Instance.PlaySound("Audios/SFX/pop_up_close", AudioManager.SoundType.SFX);
+        AudioManager.Instance.PlaySound(C.POP_SHOP_AUDIO_CLOSE, AudioManager.SoundType.SFX);
     }
 
     protected virtual void OnNetUnavailable()

@@ -19,7 +19,7 @@ public class RateUsWindow : PopWindow
             action();
             Close();
         });
-        CancelBtn.AddOnClickAction(ActionInfo.GetOne(null, 0, "Audios/SFX/cancel", AudioManager.SoundType.SFX), ActionInfo.GetOne(delegate
+        CancelBtn.AddOnClickAction(ActionInfo.GetOne(null, 0, C.BTN_CANCEL, AudioManager.SoundType.SFX), ActionInfo.GetOne(delegate
          {
              Close();
          }), BAT.ShakeScale);
@@ -27,7 +27,7 @@ public class RateUsWindow : PopWindow
         // given.
         if (NoBtn != null)
         {
-            NoBtn.AddOnClickAction(ActionInfo.GetOne(null, 0, "Audios/SFX/cancel", AudioManager.SoundType.SFX), ActionInfo.GetOne(delegate
+            NoBtn.AddOnClickAction(ActionInfo.GetOne(null, 0, C.BTN_CANCEL, AudioManager.SoundType.SFX), ActionInfo.GetOne(delegate
             {
                 Close();
             }), BAT.ShakeScale);
