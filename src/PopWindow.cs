@@ -8,7 +8,7 @@ public class PopWindow : PopupBaseScript
     public Image m_FullScreenBg;
     public RectTransform m_WindowContent;
     WindowAnimationType m_HowYouCome;
-    Action m_WhatDoenBeforeClose;
+    Action m_OnPostClose;
     bool m_IsClosing;
     public PopWindow() { }
 
@@ -44,7 +44,7 @@ public class PopWindow : PopupBaseScript
                     if (onPreClose != null) { onPreClose(); }
                     Destroy(gameObject);
                     if (onPostClose != null) { onPostClose(); }
-                    if (m_WhatDoenBeforeClose != null) { m_WhatDoenBeforeClose(); }
+                    if (m_OnPostClose != null) { m_OnPostClose(); }
                 });
                 break;
 
@@ -58,7 +58,7 @@ public class PopWindow : PopupBaseScript
     public void Open(WindowAnimationType animType, Action onPreOpen = null, Action onPostOpen = null, Action onPostClose = null)
     {
         m_HowYouCome = animType;
-        m_WhatDoenBeforeClose = onPostClose;
+        m_OnPostClose = onPostClose;
         if (onPreOpen != null) { onPreOpen(); }
         switch (animType)
         {

@@ -24,10 +24,10 @@ public class PopWindowMgr : Singleton<PopWindowMgr>
             m_Parent = UnityEngine.Object.FindObjectOfType<Canvas>().transform as RectTransform;
         }
         m_OpenedWindow.RemoveAll(t => t == null);
-        var winTran = m_OpenedWindow.Find(t => t.name == winName);
-        if (winTran != null)
+        var openedWin = m_OpenedWindow.Find(t => t.name == winName);
+        if (openedWin != null)
         {
-            return winTran as T;
+            return openedWin as T;
         }
         var prefab = Resources.Load<GameObject>(C.GetWindowPrefab(winName));
 
