@@ -19,10 +19,10 @@ public class LockItemScript : UGUIBehaviour {
 		{
 			if(m_LockIcon == null)
 			{
-				Image[] ts = GetComponentsInChildren<Image>();
+				Image[] images = GetComponentsInChildren<Image>();
 				// First throws if no child image is named lockIcon; the result is cached after the
 				// first lookup.
-				m_LockIcon = ts.First( t => t.name == "lockIcon");
+				m_LockIcon = images.First( image => image.name == "lockIcon");
 			}
 			return m_LockIcon;
 		}
@@ -57,8 +57,8 @@ public class LockItemScript : UGUIBehaviour {
     {
 		// Effect is sized at twice its scale, kept local to this item, and destroyed after 5
 		// seconds.
-		GameObject child = Resources.Load<GameObject>("Prefabs/Particles/UnlockEffect");
-		m_Particles = Instantiate(child);
+		GameObject effectPrefab = Resources.Load<GameObject>("Prefabs/Particles/UnlockEffect");
+		m_Particles = Instantiate(effectPrefab);
 		m_Particles.transform.SetParent(transform , false);
 		m_Particles.transform.localScale = Vector3.one * 2;
 		m_Particles.transform.localPosition = Vector3.zero;
