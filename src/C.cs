@@ -304,8 +304,7 @@ public class C {
 	}
 
 	public static string GetStoryTexPath(string storyName, string imgName) {
-		var path = PathCombine(PathCombine(STORY_TEXTURE_ROOT, storyName), imgName);
-		return path;
+		return PathCombine(PathCombine(STORY_TEXTURE_ROOT, storyName), imgName);
 	}
 
 	/// <returns>The random B G M.</returns>
@@ -313,37 +312,35 @@ public class C {
 		// Range with int arguments excludes the upper bound, so every entry of bgms can be picked
 		// and none out of range.
 		int index = UnityEngine.Random.Range(0, bgms.Length);
-		string path = FILTER_AUDIO_ROOT + bgms[index];
-		return path;
+		return FILTER_AUDIO_ROOT + bgms[index];
 	}
 
 	/// <returns>The random V ose.</returns>
 	public static string GetRandomVOselfie() {
 		int[] selfieVoIndex = new int[]{ 0, 1, 2, 3, 4, 5, 6, 7 };
-		string videoPath = string.Empty;
+		string voicePath = string.Empty;
 		// Only every fourth call picks a line (calls 0, 4, 8, ...); the others return an empty
 		// string, so callers must treat empty as "play nothing". The counter is shared for the
 		// app's lifetime and is not reset per scene.
 		if(selfieVoCount % 4 == 0) {
 			int index = UnityEngine.Random.Range(0, selfieVoIndex.Length);
-			videoPath = commonVOs[selfieVoIndex[index]];
+			voicePath = commonVOs[selfieVoIndex[index]];
 		} else
-			videoPath = string.Empty;
+			voicePath = string.Empty;
 
 		selfieVoCount++;
 
-		if(string.IsNullOrEmpty(videoPath))
+		if(string.IsNullOrEmpty(voicePath))
 			return string.Empty;
 		else
-			return "Audios/VoiceOver/Common/" + videoPath;
+			return "Audios/VoiceOver/Common/" + voicePath;
 
 	}
 	/// <returns>The B G m.</returns>
 	/// <param name="index">Index.</param>
 	public static string GetBGM(int index) {
 		// Index must be within 0..bgms2.Length-1 (0..9); it is not clamped here.
-		var path = FILTER_AUDIO_ROOT + bgms2[index];
-		return path;
+		return FILTER_AUDIO_ROOT + bgms2[index];
 	}
 
 	/// <returns>The open mouth filter voice.</returns>
@@ -377,26 +374,26 @@ public class C {
 		// Limits edit voice-overs to entries 0, 2 and 5 of commonVOs; every index listed here must
 		// stay below commonVOs.Length.
 		int[] editVoIndex = new int[]{ 0, 2, 5 };
-		string videoPath = string.Empty;
+		string voicePath = string.Empty;
 		// Same one-in-four rule as the selfie voice-over, counted on its own editVoCount.
 		if(editVoCount % 4 == 0) {
 			int index = UnityEngine.Random.Range(0, editVoIndex.Length);
-			videoPath = commonVOs[editVoIndex[index]];
+			voicePath = commonVOs[editVoIndex[index]];
 		} else
-			videoPath = string.Empty;
+			voicePath = string.Empty;
 
 		editVoCount++;
 
-		if(string.IsNullOrEmpty(videoPath))
+		if(string.IsNullOrEmpty(voicePath))
 			return string.Empty;
 		else
-			return "Audios/VoiceOver/Common/" + videoPath;
+			return "Audios/VoiceOver/Common/" + voicePath;
 	}
 
 	/// <returns>The comic voice over.</returns>
 	/// <param name="comicName">Comic name.</param>
 	public static string GetComicVoiceOver(string comicName) {
-		return "Audios/VoiceOver/Comics/comic_" + comicName;
+		return COMIC_VOICOVER_ROOT + "comic_" + comicName;
 	}
 
 	/// <returns>The filter audio path.</returns>
@@ -568,7 +565,7 @@ public class C {
 
 	public static string PrintDir(string root) {
 
-		string a = string.Empty;
+		string listing = string.Empty;
 
 		// Recursive listing of every file under root, one per line; a missing root returns an
 		// empty string rather than throwing.
@@ -576,13 +573,13 @@ public class C {
 			string[] files = Directory.GetFiles (root);
 			string[] dirs = Directory.GetDirectories (root);
 			foreach (string f in files) {
-				a += f + "\n";
+				listing += f + "\n";
 			}
 
 			foreach (var d in dirs) {
-				a += PrintDir (d);
+				listing += PrintDir (d);
 			}
 		} 
-		return a;
+		return listing;
 	}
 }
