@@ -120,8 +120,7 @@ public class FilterCameraSceneScript : SceneBaseScript
                 return;
             }
             var newParticle = Instantiate(prefab);
-            var tra = newParticle.transform;
-            m_Particles.Add(tra);
+            m_Particles.Add(newParticle.transform);
         };
 
         // The view's world height is twice orthographicSize. The blend quad is set to twice the
@@ -141,8 +140,8 @@ public class FilterCameraSceneScript : SceneBaseScript
             int col = 0;
             if (Singleton<FilterManager>.Instance.CurrentSelectedInfo != null)
             {
-                row = Singleton<FilterManager>.Instance.CurrentSelectedInfo.FilterId / 5;
-                col = Singleton<FilterManager>.Instance.CurrentSelectedInfo.FilterId % 5;
+                row = Singleton<FilterManager>.Instance.CurrentSelectedInfo.FilterId / FilterSetScript.FilterCount;
+                col = Singleton<FilterManager>.Instance.CurrentSelectedInfo.FilterId % FilterSetScript.FilterCount;
             }
             filterSetScripts[row].Items[col].GetComponent<Button>().onClick.Invoke();
             if (row > 0)
@@ -164,11 +163,11 @@ public class FilterCameraSceneScript : SceneBaseScript
         if (hint != null)
             hint.SetActive(false);
         // Hides the hint now and shows it again after 2 seconds.
-        StartCoroutine(HideOpenYourMouse());
+        StartCoroutine(ShowOpenYourMouseLater());
     }
 
     //2秒后显示hint信息
-    IEnumerator HideOpenYourMouse()
+    IEnumerator ShowOpenYourMouseLater()
     {
         yield return new WaitForSeconds(2);
         if (hint != null)
@@ -192,9 +191,9 @@ public class FilterCameraSceneScript : SceneBaseScript
         GameObject.Find("Canvas/Panel/Hint").gameObject.SetActive(true);
     }
 
-    private void OnChangeBlendImp(Texture2D tex1, Texture2D tex2)
+    private void OnChangeBlendImp(Texture2D blendTex, Texture2D vignetteTex)
     {
-        if (tex1 == null)
+        if (blendTex == null)
         {
             Log.d("blend image load failed");
         }
@@ -203,24 +202,24 @@ public class FilterCameraSceneScript : SceneBaseScript
             // Unloads the old texture only when the new one has a different name, so reloading the
             // same asset keeps it loaded.
             if (BlendView.material.mainTexture != null &&
-                (BlendView.material.mainTexture).name != tex1.name)
+                BlendView.material.mainTexture.name != blendTex.name)
             {
                 Resources.UnloadAsset(BlendView.material.mainTexture);
             }
-            BlendView.material.SetTexture("_MainTex", tex1);
+            BlendView.material.SetTexture("_MainTex", blendTex);
         }
-        if (tex2 == null)
+        if (vignetteTex == null)
         {
             Log.d("vignette image load failed");
         }
         else
         {
             var texture = BlendView.material.GetTexture("_VignetteTex");
-            if (texture != null && (texture).name != tex2.name)
+            if (texture != null && texture.name != vignetteTex.name)
             {
                 Resources.UnloadAsset(texture);
             }
-            BlendView.material.SetTexture("_VignetteTex", tex2);
+            BlendView.material.SetTexture("_VignetteTex", vignetteTex);
         }
     }
 
