@@ -23,13 +23,13 @@ public class SelfieSceneScript : FilterCameraSceneScript
                 // Kacha stays visible while the capture is pending and is hidden once the PNG has
                 // been written.
                 Kacha.gameObject.SetActive(true);
-                GrabFaceScript soro = Camera.main.GetComponent<GrabFaceScript>();
+                GrabFaceScript grabFace = Camera.main.GetComponent<GrabFaceScript>();
 
                 // Subscribed before TakeScreenshot is called, so the handler is already attached
                 // if the ready event fires at once.
-                soro.ScreenReadyEvent += () =>
+                grabFace.ScreenReadyEvent += () =>
                 {
-                    byte[] bytes = soro.screenshot.EncodeToPNG();
+                    byte[] bytes = grabFace.screenshot.EncodeToPNG();
                     string textureName = C.GetTextureName(C.TEX_KEY_PHOTO);
                     Log.d("Save to:" + textureName);
                     // The file is written before the scene data is set and the scene loads, so the
@@ -54,7 +54,7 @@ public class SelfieSceneScript : FilterCameraSceneScript
                         Singleton<AudioManager>.Instance.StopSound(AudioManager.SoundType.BackgroundMusic);
                     }
                 };
-                soro.TakeScreenshot(rec);
+                grabFace.TakeScreenshot(rec);
                 Log.d(rec + "  Screen " + Screen.width + "   " + Screen.height);
             });
 
