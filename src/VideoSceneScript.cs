@@ -162,9 +162,9 @@ public class VideoSceneScript : FilterCameraSceneScript
         }
     }
 
-    void OnVideoSaveError(iVidCapPro.SessionStatusCode t)
+    void OnVideoSaveError(iVidCapPro.SessionStatusCode status)
     {
-        Debug.Log(t);
+        Debug.Log(status);
     }
 
     protected override string GetSceneName()
