@@ -69,7 +69,7 @@ public class Screenshot
         // The camera renders into a screen-sized target, so rect must fit inside Screen.width by
         // Screen.height. The target and the active texture are reset before the RenderTexture is
         // destroyed. The caller owns the returned texture.
-        RenderTexture rt = new RenderTexture((int)Screen.width, (int)Screen.height, 0);
+        RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 0);
         camera.targetTexture = rt;
         camera.Render();
         RenderTexture.active = rt;
