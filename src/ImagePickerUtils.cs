@@ -69,17 +69,17 @@ public class ImagePickerUtils:Singleton<ImagePickerUtils>
         try
         {
             // save texture  
-            var mTextureName = C.GetTextureName("pick");  
-            System.IO.File.WriteAllBytes(mTextureName, texture.EncodeToPNG());  
+            var textureName = C.GetTextureName("pick");  
+            System.IO.File.WriteAllBytes(textureName, texture.EncodeToPNG());  
             // Scene data is stored under the editor scene that matches the current edit type.
             // SceneContent carries the saved file path, not the texture.
             if (Singleton<EditManager>.Instance.current_EditType==EditType.PhotoEdit)
             {
-                Singleton<GameMgr>.Instance.SetSceneData(C.PHOTO_EDIT_SCENE,new SceneData(){ContentType = ContentType.Texture, SceneTitle = "Edit",BackSceneName = C.HOME_SCENE_NAME, SceneContent = mTextureName});
+                Singleton<GameMgr>.Instance.SetSceneData(C.PHOTO_EDIT_SCENE,new SceneData(){ContentType = ContentType.Texture, SceneTitle = "Edit",BackSceneName = C.HOME_SCENE_NAME, SceneContent = textureName});
             }
             else
             {
-                Singleton<GameMgr>.Instance.SetSceneData(C.MAKEUP_EDIT_SCENE_NAME,new SceneData(){ContentType = ContentType.Texture, SceneTitle = "Edit",BackSceneName = C.HOME_SCENE_NAME, SceneContent = mTextureName});
+                Singleton<GameMgr>.Instance.SetSceneData(C.MAKEUP_EDIT_SCENE_NAME,new SceneData(){ContentType = ContentType.Texture, SceneTitle = "Edit",BackSceneName = C.HOME_SCENE_NAME, SceneContent = textureName});
             }
             // load edit scene  
             Singleton<GameMgr>.Instance.LoadScene(Singleton<EditManager>.Instance.current_EditType==EditType.PhotoEdit ? C.PHOTO_EDIT_SCENE : C.MAKEUP_EDIT_SCENE_NAME);
