@@ -26,17 +26,17 @@ public partial class AudioManager : Singleton<AudioManager>
     /// <summary>
     /// Without st, this sets the background-music volume.
     /// </summary>
-    public void SetAudioSourceVolume (float p = 1, SoundType st = SoundType.BackgroundMusic)
+    public void SetAudioSourceVolume (float volume = 1, SoundType st = SoundType.BackgroundMusic)
     {
         switch (st) {
         case SoundType.BackgroundMusic:
-            BgAudioSource.volume = p;
+            BgAudioSource.volume = volume;
             break;
         case SoundType.SFX:
-            SFXAudioSource.volume = p;
+            SFXAudioSource.volume = volume;
             break;
         case SoundType.VoiceOver:
-            VoiceOverAudioSource.volume = p;
+            VoiceOverAudioSource.volume = volume;
             break;
         }
     }
@@ -170,8 +170,7 @@ public partial class AudioManager : Singleton<AudioManager>
             // gives null.
             string mp3Path = GeneralUtils.getFilePath (path);
             byte[] bytes = File.ReadAllBytes (mp3Path);
-            AudioClip clip = CreateAudioClipFromBytes (bytes, Path.GetFileName (mp3Path));
-            return clip;
+            return CreateAudioClipFromBytes (bytes, Path.GetFileName (mp3Path));
         } catch (Exception ex) {
             Log.d (ex.Message + "\n" + ex.StackTrace);
         }
