@@ -6,12 +6,12 @@ using DalteBex;
 using UnityEngine.SceneManagement;
 public class GameKeyScript : MonoBehaviour
 {
-    MoreGameButton m_HideOne;
+    MoreGameButton m_MoreGameButton;
     /// <summary>
     /// Kept once found, as a hidden button is found no more; looked up again once it is destroyed,
     /// so it is null when no MoreGameButton is in the loaded scene; every use is null-checked.
     /// </summary>
-    public MoreGameButton hideOne { get { if (!m_HideOne) { m_HideOne = FindObjectOfType<MoreGameButton>(); } return m_HideOne; } }
+    public MoreGameButton moreGameButton { get { if (!m_MoreGameButton) { m_MoreGameButton = FindObjectOfType<MoreGameButton>(); } return m_MoreGameButton; } }
     static Action hw;
     void Start()
     {
@@ -31,12 +31,12 @@ public class GameKeyScript : MonoBehaviour
                 // closes or is cancelled, so it cannot be tapped over the dialog.
                 var window = popInstance.Open<OkCancelWindow>(C.OK_CANCEL_WINDOW_NAME, WindowAnimationType.ScaleFromCenter, () =>
                     {
-                        if (hideOne)
-                            hideOne.gameObject.SetActive(false);
+                        if (moreGameButton)
+                            moreGameButton.gameObject.SetActive(false);
                     }, onPostClose: () =>
                     {
-                        if (hideOne)
-                            hideOne.gameObject.SetActive(true);
+                        if (moreGameButton)
+                            moreGameButton.gameObject.SetActive(true);
                     });
                 window.SetText("Are you sure you want to quit this game?");
                 window.SetAction(() =>
@@ -45,8 +45,8 @@ public class GameKeyScript : MonoBehaviour
                     }
                      , () =>
                     {
-                        if (hideOne)
-                            hideOne.gameObject.SetActive(true);
+                        if (moreGameButton)
+                            moreGameButton.gameObject.SetActive(true);
                     }
                 );
                 // Handles one back press per frame.
