@@ -60,7 +60,7 @@ public class AdvancedButton : Image
                 // The action's delay is raised to at least the 0.5 s shake, so it runs after the
                 // shake ends.
                 var shakeTime = 0.5f;
-                var temp = rectTransform.DOShakeScale (shakeTime, 0.2f);
+                rectTransform.DOShakeScale (shakeTime, 0.2f);
                 if (actionInfo != null) {
                     // Frozen only when there is an actionInfo; with none the button stays
                     // clickable.
