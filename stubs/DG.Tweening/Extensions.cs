@@ -17,11 +17,11 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                float a = target.localPosition.x;
+                float start = target.localPosition.x;
                 return f =>
                 {
                     var p = target.localPosition;
-                    p.x = Lerp(a, endValue, f);
+                    p.x = Lerp(start, endValue, f);
                     target.localPosition = p;
                 };
             });
@@ -31,11 +31,11 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                float a = target.localPosition.y;
+                float start = target.localPosition.y;
                 return f =>
                 {
                     var p = target.localPosition;
-                    p.y = Lerp(a, endValue, f);
+                    p.y = Lerp(start, endValue, f);
                     target.localPosition = p;
                 };
             });
@@ -45,8 +45,8 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                var a = target.localScale;
-                return f => target.localScale = new Vector3(Lerp(a.x, endValue.x, f), Lerp(a.y, endValue.y, f), Lerp(a.z, endValue.z, f));
+                var start = target.localScale;
+                return f => target.localScale = new Vector3(Lerp(start.x, endValue.x, f), Lerp(start.y, endValue.y, f), Lerp(start.z, endValue.z, f));
             });
         }
 
@@ -55,9 +55,9 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                var a = target.rotation.eulerAngles;
-                var d = new Vector3(Mathf.DeltaAngle(a.x, endValue.x), Mathf.DeltaAngle(a.y, endValue.y), Mathf.DeltaAngle(a.z, endValue.z));
-                return f => target.rotation = Quaternion.Euler(a.x + d.x * f, a.y + d.y * f, a.z + d.z * f);
+                var start = target.rotation.eulerAngles;
+                var d = new Vector3(Mathf.DeltaAngle(start.x, endValue.x), Mathf.DeltaAngle(start.y, endValue.y), Mathf.DeltaAngle(start.z, endValue.z));
+                return f => target.rotation = Quaternion.Euler(start.x + d.x * f, start.y + d.y * f, start.z + d.z * f);
             });
         }
 
@@ -66,7 +66,7 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                var a = target.localScale;
+                var start = target.localScale;
                 int points = System.Math.Max(1, (int)(vibrato * duration)), seg = -1;
                 float r = System.Math.Clamp(randomness / 180f, 0f, 1f);
                 var o = Vector3.zero;
@@ -74,7 +74,7 @@ namespace DG.Tweening
                 {
                     if (f <= 0 || f >= 1)
                     {
-                        target.localScale = a;
+                        target.localScale = start;
                         return;
                     }
                     int k = (int)(f * points);
@@ -85,7 +85,7 @@ namespace DG.Tweening
                         o = new Vector3(Noise(sign, r), Noise(sign, r), Noise(sign, r));
                     }
                     float s = strength * (fadeOut ? 1 - f : 1);
-                    target.localScale = new Vector3(a.x + o.x * s, a.y + o.y * s, a.z + o.z * s);
+                    target.localScale = new Vector3(start.x + o.x * s, start.y + o.y * s, start.z + o.z * s);
                 };
             }, false);
         }
@@ -102,11 +102,11 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                float a = target.anchoredPosition.y;
+                float start = target.anchoredPosition.y;
                 return f =>
                 {
                     var p = target.anchoredPosition;
-                    p.y = ShortcutExtensions.Lerp(a, endValue, f);
+                    p.y = ShortcutExtensions.Lerp(start, endValue, f);
                     target.anchoredPosition = p;
                 };
             });
@@ -116,8 +116,8 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                float a = target.alpha;
-                return f => target.alpha = ShortcutExtensions.Lerp(a, endValue, f);
+                float start = target.alpha;
+                return f => target.alpha = ShortcutExtensions.Lerp(start, endValue, f);
             });
         }
 
@@ -125,11 +125,11 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, () =>
             {
-                float a = target.color.a;
+                float start = target.color.a;
                 return f =>
                 {
                     var c = target.color;
-                    c.a = ShortcutExtensions.Lerp(a, endValue, f);
+                    c.a = ShortcutExtensions.Lerp(start, endValue, f);
                     target.color = c;
                 };
             });
