@@ -57,7 +57,7 @@ public class EventSystem : UIBehaviour
             {
                 continue;
             }
-            if ((graphic.transform.rotation * new Vector3(0, 0, 1)).z <= 0 || !Contains(graphic.rectTransform, point))
+            if ((graphic.transform.rotation * Vector3.forward).z <= 0 || !Contains(graphic.rectTransform, point))
             {
                 continue;
             }
