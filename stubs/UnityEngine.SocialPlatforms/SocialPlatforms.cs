@@ -1,0 +1,7 @@
+// Namespace src imports but takes nothing from: one hidden placeholder.
+namespace UnityEngine.SocialPlatforms
+{
+    internal static class SocialPlatformsNamespacePlaceholder
+    {
+    }
+}
