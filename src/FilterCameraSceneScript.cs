@@ -56,7 +56,7 @@ public class FilterCameraSceneScript : SceneBaseScript
         //switch camera direction 
         SwitchCameraBtn.onClick.AddListener(() =>
         {
-            Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+            Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
             webCamTextureScene.OnChangeCameraButton();
         });
 

@@ -65,7 +65,7 @@ public class FilterIconScript : LockItemScript
             }
             else
             {
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/MagicWand", AudioManager.SoundType.SFX);
+                Singleton<AudioManager>.Instance.PlaySound(C.MAGIC_WAND, AudioManager.SoundType.SFX);
                 // Resets both voice flags on both variants so that reselecting a filter replays
                 // its lines.
                 var openMouthInfo = Singleton<FilterManager>.Instance.FilterInfosOpenMouth[filterInfo.FilterId];

@@ -38,7 +38,7 @@ public class LabelScript : UGUIBehaviour {
                 // Locks the screen until the tween finishes, so a second tap cannot start an
                 // overlapping tween.
                 Freeze();
-                AudioManager.Instance.PlaySound("Audios/SFX/anniu-katong7", AudioManager.SoundType.SFX, false);
+                AudioManager.Instance.PlaySound(C.GROOT_CLICK_SOUND_NAME, AudioManager.SoundType.SFX, false);
 
                 if (ToUp)
                 {
@@ -92,7 +92,7 @@ public class LabelScript : UGUIBehaviour {
 
     public void SwitchShow()
     {
-        AudioManager.Instance.PlaySound("Audios/SFX/anniu-katong7", AudioManager.SoundType.SFX, false);
+        AudioManager.Instance.PlaySound(C.GROOT_CLICK_SOUND_NAME, AudioManager.SoundType.SFX, false);
         Button.onClick.Invoke();
     }
 

@@ -16,8 +16,8 @@ public class MakeUpSceneScript : MonoBehaviour {
                 {
                     if (value)
                     {
-                        ModuleManager.Instance.EnterModule("selfie1.0_core_album", false);
-                        AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
+                        ModuleManager.Instance.EnterModule(C.MODULE_NAME_ALBUM, false);
+                        AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
                         ImagePickerUtils.Instance.PickOneImage();
                     }
                     PluginManager.Instance.OnPermissionAction = null;
@@ -26,7 +26,7 @@ public class MakeUpSceneScript : MonoBehaviour {
             },
             () =>
             {
-                AudioManager.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX, false);
+                AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
                 // Photo option goes through the loading scene, which holds the selfie scene for at
                 // least 3.5 s.
                 LoadingSceneScript.DELAY_TIME = 3.5f;

@@ -52,7 +52,7 @@ public class PhotoEditSceneScript : SceneBaseScript
         // the base handler.
         BackBtn.AddOnClickAction(() =>
         {
-            Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+            Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
             if (m_SceneData.BackSceneName == C.HOME_SCENE_NAME)
             {
                 LoadingSceneScript.DELAY_TIME = 3.5F;//返回Loading的时间
@@ -136,7 +136,7 @@ public class PhotoEditSceneScript : SceneBaseScript
                 ScrollSnapRect.Init();
                 PluginManager.Instance.OnAdsRemoveHandler += OnCloseVideo;
                 PluginManager.Instance.OnAdsShowHandler += OnAdsShow;
-                Singleton<AudioManager>.Instance.PlaySound("Audios/home bgm", AudioManager.SoundType.BackgroundMusic, true);
+                Singleton<AudioManager>.Instance.PlaySound(C.HOME_BGM, AudioManager.SoundType.BackgroundMusic, true);
                 PhotoView.gameObject.SetActive(true);
             }
         }));
@@ -170,7 +170,7 @@ public class PhotoEditSceneScript : SceneBaseScript
 
     private void OnClickOkBtn()
     {
-        Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+        Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
         var texname = C.GetTextureName(C.TEX_KEY_PHOTO_WITH_STICKER);
         // The header, bottom panel and selection must be hidden before the capture step, or they
         // would appear in the screenshot.
@@ -213,7 +213,7 @@ public class PhotoEditSceneScript : SceneBaseScript
 
     private void OnBackToSelfieScene()
     {
-        Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5", AudioManager.SoundType.SFX);
+        Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX);
         Singleton<GameMgr>.Instance.LoadScene(C.SELFIE_SCENE_NAME);
     }
 

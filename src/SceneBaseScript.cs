@@ -18,7 +18,7 @@ public class SceneBaseScript : UGUIBehaviour
             BackBtn.onClick.AddListener(() =>
             {
                 Singleton<AudioManager>.Instance.StopSound(AudioManager.SoundType.BackgroundMusic);
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/back", AudioManager.SoundType.SFX);
+                Singleton<AudioManager>.Instance.PlaySound(C.BTN_BACK, AudioManager.SoundType.SFX);
                 LoadingSceneScript.DELAY_TIME = 3.5F;//返回Loading的时间
                 LoadingSceneScript.SCENE_NAME = C.HOME_SCENE_NAME;
                 Singleton<GameMgr>.Instance.LoadScene(C.LOADING_SCENE_NAME);

@@ -19,7 +19,7 @@ public class SelfieSceneScript : FilterCameraSceneScript
             {
                 // The capture rectangle covers the whole screen in pixels.
                 Rect rec = new Rect(0, 0, Screen.width, Screen.height);
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/button_camera");
+                Singleton<AudioManager>.Instance.PlaySound(C.AUDIO_BUTTON_CAMERA);
                 // Kacha stays visible while the capture is pending and is hidden once the PNG has
                 // been written.
                 Kacha.gameObject.SetActive(true);
@@ -69,7 +69,7 @@ public class SelfieSceneScript : FilterCameraSceneScript
             // once.
             recordBtn.RemoveAllAndAddOnClickAction(() =>
             {
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5");
+                Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK);
                 // The target scene and delay are set before the loading scene opens.
                 LoadingSceneScript.SCENE_NAME = C.VIDEO_SCENE_NAME;
                 LoadingSceneScript.DELAY_TIME = 3.5f;
@@ -78,7 +78,7 @@ public class SelfieSceneScript : FilterCameraSceneScript
 
             AlbumBtn.AddOnClickAction(() =>
             {
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5");
+                Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK);
                 Singleton<ImagePickerUtils>.Instance.PickOneImage();
             });
             // Without ads the button sits 200 units lower (−857 instead of −657).

@@ -72,7 +72,7 @@ public class StickerIconScript : LockItemScript
             else
             {
 
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/MagicWand", AudioManager.SoundType.SFX);
+                Singleton<AudioManager>.Instance.PlaySound(C.MAGIC_WAND, AudioManager.SoundType.SFX);
                 Singleton<AudioManager>.Instance.PlaySound(C.GetRandomVOedit(), AudioManager.SoundType.VoiceOver);
                 // Type 0 is a frame: it toggles, replacing any other frame. Every other type adds
                 // a new decal each click.

@@ -38,7 +38,7 @@ public class VideoSceneScript : FilterCameraSceneScript
 
             takePhotoBtn.onClick.AddListener(() =>
             {
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5");
+                Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK);
                 LoadingSceneScript.DELAY_TIME = 3.5f;
                 LoadingSceneScript.SCENE_NAME = C.SELFIE_SCENE_NAME;
                 Singleton<GameMgr>.Instance.LoadScene(C.LOADING_SCENE_NAME);
@@ -47,7 +47,7 @@ public class VideoSceneScript : FilterCameraSceneScript
             {
 
                 m_IsStopped = true;
-                Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/anniu_katong5");
+                Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK);
                 OnStopRecord(false);
                 recordVideoBtn.AddOnClickAction(() =>
                 {
@@ -70,8 +70,8 @@ public class VideoSceneScript : FilterCameraSceneScript
 
     void OnClickRecordBtn()
     {
-        AudioClip audioClip = Resources.Load<AudioClip>("Audios/SFX/record_start");
-        Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/record_start");
+        AudioClip audioClip = Resources.Load<AudioClip>(C.SFX_RECORD_START);
+        Singleton<AudioManager>.Instance.PlaySound(C.SFX_RECORD_START);
         takePhotoBtn.gameObject.SetActive(false);
         stopVideoBtn.gameObject.SetActive(true);
         recordVideoBtn.sprite = SpriteManager.GetSprite("Video_State");
@@ -123,11 +123,11 @@ public class VideoSceneScript : FilterCameraSceneScript
     {
         if (isSave)
         {
-            Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/record_stop");
+            Singleton<AudioManager>.Instance.PlaySound(C.SFX_RECORD_STOP);
         }
         else
         {
-            Singleton<AudioManager>.Instance.PlaySound("Audios/SFX/cancel");
+            Singleton<AudioManager>.Instance.PlaySound(C.BTN_CANCEL);
         }
         BottomPanelBG.color = new Color32(255, 255, 255, 177);
         FilterPart.gameObject.SetActive(true);
