@@ -21,7 +21,7 @@ public class BottomPanelManager :  UGUIBehaviour {
 
 	void Awake(){
 		isHide = false;
-		hideTime = 17f;
+		hideTime = C.SHOW_TIME;
 		_instance = this;
 	}
 	void Start () {

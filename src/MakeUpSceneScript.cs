@@ -29,7 +29,7 @@ public class MakeUpSceneScript : MonoBehaviour {
                 AudioManager.Instance.PlaySound(C.BTN_FUNCTION_CLICK, AudioManager.SoundType.SFX, false);
                 // Photo option goes through the loading scene, which holds the selfie scene for at
                 // least 3.5 s.
-                LoadingSceneScript.DELAY_TIME = 3.5f;
+                LoadingSceneScript.DELAY_TIME = C.SCENE_LOADING_TIME;
                 LoadingSceneScript.SCENE_NAME = C.SELFIE_SCENE_NAME;
                 GameMgr.Instance.LoadScene(C.LOADING_SCENE_NAME);
             }

@@ -72,7 +72,7 @@ public class SelfieSceneScript : FilterCameraSceneScript
                 Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK);
                 // The target scene and delay are set before the loading scene opens.
                 LoadingSceneScript.SCENE_NAME = C.VIDEO_SCENE_NAME;
-                LoadingSceneScript.DELAY_TIME = 3.5f;
+                LoadingSceneScript.DELAY_TIME = C.SCENE_LOADING_TIME;
                 Singleton<GameMgr>.Instance.LoadScene(C.LOADING_SCENE_NAME);
             });
 

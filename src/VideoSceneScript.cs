@@ -39,7 +39,7 @@ public class VideoSceneScript : FilterCameraSceneScript
             takePhotoBtn.onClick.AddListener(() =>
             {
                 Singleton<AudioManager>.Instance.PlaySound(C.BTN_FUNCTION_CLICK);
-                LoadingSceneScript.DELAY_TIME = 3.5f;
+                LoadingSceneScript.DELAY_TIME = C.SCENE_LOADING_TIME;
                 LoadingSceneScript.SCENE_NAME = C.SELFIE_SCENE_NAME;
                 Singleton<GameMgr>.Instance.LoadScene(C.LOADING_SCENE_NAME);
             });
@@ -105,7 +105,7 @@ public class VideoSceneScript : FilterCameraSceneScript
     {
         while (RecordProgress.fillAmount < 1 && !m_IsStopped)
         {
-            RecordProgress.fillAmount += Time.unscaledDeltaTime * 1.0f / 15;
+            RecordProgress.fillAmount += Time.unscaledDeltaTime / C.RECORD_DURATION;
             yield return null;
         }
         if (RecordProgress.fillAmount >= 1)
