@@ -13,7 +13,7 @@ public class SceneBaseScript : UGUIBehaviour
 
     public virtual void Start()
     {
-        if ((bool)BackBtn)
+        if (BackBtn)
         {
             BackBtn.onClick.AddListener(() =>
             {
